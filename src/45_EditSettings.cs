@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Microsoft.Win32;
 
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.Model;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.View;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
 

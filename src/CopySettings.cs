@@ -19,6 +19,17 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 	/// </summary>
 	public class CopySettings : System.Windows.Forms.Form
 	{
+		/// <summary>
+		/// Result of copying one instance to a target; the highest code over all targets is
+		/// reported.
+		/// </summary>
+		public enum ErrorCodes
+		{
+			_1copySuccess = 1,
+			_2ParameterNotFound = 2,
+			_3partiallyCopied = 3,
+			_4unableToCopy = 4
+		}
 		#region Data Members
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.GroupBox groupBox2;

@@ -225,8 +225,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 			{
 				// The failure and response-exception events go to FoundDevices' static handlers
 				// before the request is sent, so a failure during discovery reaches them.
-				WatbusAppLibrary.WatbusAPI.commFailureEvent +=new WatbusAppLibrary.WatbusAPI.CommFailureEventHandler(FoundDevices.commFailureEventHandler);
- 				WatbusAppLibrary.WatbusAPI.responseExceptionEvent +=new WatbusAppLibrary.WatbusAPI.ResponseExceptionEventHandler(FoundDevices.responseExceptionEventHandler);
+				WatbusAppLibrary.WatbusAPI.commFailureEvent += FoundDevices.commFailureEventHandler;
+ 				WatbusAppLibrary.WatbusAPI.responseExceptionEvent += FoundDevices.responseExceptionEventHandler;
 
 				WatbusAppLibrary.WatbusAPI.SendUIRequest(WatbusAppLibrary.WatbusEnumerations.UIReqType.DiscoveryForUIMenuElementListAndValue);
 				

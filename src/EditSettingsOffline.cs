@@ -20,12 +20,11 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using System.Threading;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.CommunicationsLibrary;
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 {
 
@@ -1834,13 +1833,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                 AddLabel(guiMemberValue.memberName + '#' + "LblParam" + '|' + instance, guiMemberValue.memberName + " ", locXOfMemberName, locYOfMemberName, addToTree);
                                 CalculateNextControlsLoc(guiMemberValue.memberName + '#' + "LblParam" + '|' + instance);
                                 string memberValue = "";
-                                // The control type decides the row. EditableCombo builds a combo
-                                // of enum names, EditableTextBox a text box with a range, and
-                                // TextBoxOnly only the name label. GetPresentationValue turns
+                                // The control type decides the row. EnumListCombo builds a combo
+                                // of enum names, IdListCombo one of values, TextBoxOnly a text box with a range, and
+                                // any other type only the name label. GetPresentationValue turns
                                 // read-only EnumListCombo members into TextBoxOnly.
                                 switch (guiMemberValue.controlType)
                                 {
-                                    case ControlType.EditableCombo:
+                                    case ControlType.EnumListCombo:
                                         // Combo Tag layout: [0] presentation, [1] read access, [2]
                                         // class, [3] instance, [4] member, [5] representation, [6]
                                         // last accepted text. Text boxes use nine slots, with [6]
@@ -1887,7 +1886,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                         CalculatePresentationLabelPos(guiMemberValue.memberName + '#' + "Cmb" + '|' + instance);
                                         AddLabel(guiMemberValue.presentationUnit + '#' + "LblUnit" + '|' + instance, guiMemberValue.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, addToTree);
                                         break;
-                                    case ControlType.EnumListCombo:
+                                    case ControlType.IdListCombo:
                                         tag = new string[7];
                                         tag[0] = Convert.ToString(guiMemberValue.presentation);
                                         tag[1] = Convert.ToString(guiMemberValue.readAccess);
@@ -1928,7 +1927,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                         CalculatePresentationLabelPos(guiMemberValue.memberName + '#' + "Cmb" + '|' + instance);
                                         AddLabel(guiMemberValue.presentationUnit + '#' + "LblUnit" + '|' + instance, guiMemberValue.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, addToTree);
                                         break;
-                                    case ControlType.EditableTextBox:
+                                    case ControlType.TextBoxOnly:
                                         // Text-box rows take max, min and the current value as
                                         // text from GetPresentationValue. A member with no stored
                                         // bytes shows "NoValue".
@@ -1950,7 +1949,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                         CalculatePresentationLabelPos(guiMemberValue.memberName + '#' + "Txt" + '|' + instance);
                                         AddLabel(guiMemberValue.presentationUnit + '#' + "LblUnit" + '|' + instance, guiMemberValue.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, addToTree);
                                         break;
-                                    case ControlType.TextBoxOnly:
+                                    default:
                                         break;
                                 }                               
                                 instance++;
@@ -2047,8 +2046,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 // turned into display names by FileAPI.GetName. A wide enum reads two bytes, high
                 // byte first: 0x01, 0x2C gives 1*256+44 = 300. memberValue[0] holds the name, not
                 // the number, or "NoValue" when there are no bytes.
-                if(deviceClassMemberValAttribute.valueRepresentation == (int)BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations.DataRepresentation.Enum8 || 
-                    deviceClassMemberValAttribute.valueRepresentation == (int)BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations.DataRepresentation.Enum16)
+                if(deviceClassMemberValAttribute.valueRepresentation == (int)BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations.DataRepresentation.RepresentationEnum || 
+                    deviceClassMemberValAttribute.valueRepresentation == (int)BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations.DataRepresentation.RepresentationWideEnum)
                 {
                     bool isWideEnum = false;
                     int lengthToBeIncremented = 1;
@@ -3672,7 +3671,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                 if (sourceResult && targetResult)
                                 {
                                     // Find whether the target member is writable
-                                    if (targetInstanceMemberValue.access == (int)MemberAccess.WriteOnly || targetInstanceMemberValue.access == (int)MemberAccess.ReadWrite)
+                                    if (targetInstanceMemberValue.access == (int)AccessAttribute.AccessW || targetInstanceMemberValue.access == (int)AccessAttribute.AccessRw)
                                     {
                                         // Find whether the representation of the member in both instances is the same
                                         if (sourceInstanceMemberValue.memberRepresentation == targetInstanceMemberValue.memberRepresentation)
@@ -3692,13 +3691,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                             int count = 0;
                                             switch (targetInstanceMemberValue.memberRepresentation)
                                             {
-                                                case (byte)DataRepresentation.UINT8:
-                                                case (byte)DataRepresentation.INT8:
-                                                case (byte)DataRepresentation.UINT16:
-                                                case (byte)DataRepresentation.INT16:
-                                                case (byte)DataRepresentation.UINT32:
-                                                case (byte)DataRepresentation.INT32:
-                                                case (byte)DataRepresentation.FLOAT:
+                                                case (byte)DataRepresentation.RepresentationUByte:
+                                                case (byte)DataRepresentation.RepresentationByte:
+                                                case (byte)DataRepresentation.RepresentationUword:
+                                                case (byte)DataRepresentation.RepresentationWord:
+                                                case (byte)DataRepresentation.RepresentationULong:
+                                                case (byte)DataRepresentation.RepresentationLong:
+                                                case (byte)DataRepresentation.RepresentationFloat:
                                                     tmpWSReqResFrame.memberValue = new byte[sourceInstanceMemberValue.memberValue.Count];
                                                     foreach (byte val in sourceInstanceMemberValue.memberValue)
                                                     {
@@ -3706,8 +3705,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         count++;
                                                     }
                                                     break;
-                                                case (byte)DataRepresentation.Enum8:
-                                                case (byte)DataRepresentation.Enum16:
+                                                case (byte)DataRepresentation.RepresentationEnum:
+                                                case (byte)DataRepresentation.RepresentationWideEnum:
                                                     tmpWSReqResFrame.memberValue = new byte[sourceInstanceMemberValue.memberValue.Count + 1];
                                                     bool isWideEnum;
                                                     isWideEnum = Utilities.IsWideEnum(targetInstanceMemberValue.memberRepresentation);
@@ -3719,7 +3718,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         count++;
                                                     }
                                                     break;
-                                                case (byte)DataRepresentation.String:
+                                                case (byte)DataRepresentation.RepresentationString:
                                                     tmpWSReqResFrame.memberValue = new byte[sourceInstanceMemberValue.memberValue.Count + 2];
                                                     tmpWSReqResFrame.memberValue[count] = (byte)sourceInstanceMemberValue.memberValue.Count;
                                                     count++;
@@ -3730,7 +3729,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                     }
                                                     tmpWSReqResFrame.memberValue[count] = Convert.ToByte('\x0');
                                                     break;
-                                                case (byte)DataRepresentation.PackedTIOB:
+                                                case (byte)DataRepresentation.RepresentationList:
                                                     tmpWSReqResFrame.memberValue = new byte[3];
                                                     ushort value10 = Convert.ToUInt16((object)sourceInstanceMemberValue.memberValue);
                                                     tmpWSReqResFrame.memberValue[0] = 2;
@@ -3837,16 +3836,16 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 {
                     isWriteFailed = true;
                 }
-                // The two flags select one of four CopyErrorList values: write failure only, skip
+                // The two flags select one of four CopySettings.ErrorCodes values: write failure only, skip
                 // only, both, or neither. An exception returns the skip value.
                 if (isWriteFailed && !isSkipParameter)
-                    return (int)CopyErrorList.WriteFailed;
+                    return (int)CopySettings.ErrorCodes._2ParameterNotFound;
                 else if (!isWriteFailed && isSkipParameter)
-                    return (int)CopyErrorList.ReadFailed;
+                    return (int)CopySettings.ErrorCodes._3partiallyCopied;
                 else if (isWriteFailed && isSkipParameter)
-                    return (int)CopyErrorList.WriteFailedAndReadFailed;
+                    return (int)CopySettings.ErrorCodes._4unableToCopy;
                 else if (!isWriteFailed && !isSkipParameter)
-                    return (int)CopyErrorList.NOError;
+                    return (int)CopySettings.ErrorCodes._1copySuccess;
 
 
             }
@@ -3859,7 +3858,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     DebugLog.WriteLogLine("Copy: " + exMsg);
                 }
             }
-            return (int)CopyErrorList.ReadFailed;
+            return (int)CopySettings.ErrorCodes._3partiallyCopied;
         }
 
         private void CalculateRatioForProgressBar(ArrayList menuInstanceIdList)

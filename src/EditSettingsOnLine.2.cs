@@ -16,9 +16,8 @@ using System.Threading;
 using System.Collections;
 using System.Xml.XPath;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.DialogLibrary;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 {

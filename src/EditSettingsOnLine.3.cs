@@ -17,10 +17,9 @@ using System.Collections;
 using System.Drawing;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.ModbusTransportLibrary;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 {
@@ -643,7 +642,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 // it again.
                                                 AddLabel(memberVal.presentationUnit+"#LblUnit|"+i, memberVal.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, control);
                                             } break;
-                                        case ControlType.IEEEFloatCombo:
+                                        case ControlType.IdListCombo:
                                             {
                                                 string[] controlProperties = new string[10];
                                                 controlProperties[0] = memberVal.presentation.ToString();
@@ -687,7 +686,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 CalculatePresentationLabelPos(memberVal.memberName + "#Cmb|" + i);
                                                 AddLabel(memberVal.presentationUnit+"#LblUnit|"+i, memberVal.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, control);
                                             } break;
-                                        case ControlType.IntTextBox:
+                                        case ControlType.TextBoxOnly:
                                             {
                                                 string[] controlProperties = new string[10];
                                                 controlProperties[0] = memberVal.presentation.ToString();

@@ -17,9 +17,8 @@ using System.IO;
 using System.Windows.Forms;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.MessageLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
 
@@ -66,13 +65,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                 // Enum members are decoded by hand here. All other representations go through
                 // GetValue, which handles byte order and number formatting.
-                if ((deviceClassMemberValAttribute.valueRepresentation == (int)ValueRepresentation.ENUMERATIONBytes)
-                    || (deviceClassMemberValAttribute.valueRepresentation == (int)ValueRepresentation.ENUMERATIONWord))
+                if ((deviceClassMemberValAttribute.valueRepresentation == (int)DataRepresentation.RepresentationEnum)
+                    || (deviceClassMemberValAttribute.valueRepresentation == (int)DataRepresentation.RepresentationWideEnum))
                 {
                     bool isWideEnum = false;
                     int incrementor = 1;
                     int enumItem = 0;
-                    //To Represent ENUMNUMERATED Types i.e. (ValueRepresentation.ENUMERATIONBytes) and (ValueRepresentation.ENUMERATIONWord)
+                    //To Represent ENUMNUMERATED Types i.e. (DataRepresentation.RepresentationEnum) and (DataRepresentation.RepresentationWideEnum)
 
                     isWideEnum = Utilities.IsWideEnum(deviceClassMemberValAttribute.valueRepresentation);
                     // Wide enums use two bytes per item, so the option-list loop below steps by 2.
@@ -268,37 +267,37 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     // through GetTemperatureInCelsius with the presentation byte, and casts the
                     // result back to the same type before converting it to text. A result outside
                     // that type's range changes on the cast back.
-                    case (int)ValueRepresentation.UINT08:
+                    case (int)DataRepresentation.RepresentationUByte:
                         byte valueListByte = lEndianValueArray[0];
                         valueListByte = (byte)GetTemperatureInCelsius(presentation, (float)valueListByte);
                         valueArray.Add(valueListByte.ToString());
                         break;
-                    case (int)ValueRepresentation.SINT08:
+                    case (int)DataRepresentation.RepresentationByte:
                         sbyte valueListSbyte = (sbyte)lEndianValueArray[0];
                         valueListSbyte = (sbyte)GetTemperatureInCelsius(presentation, (float)valueListSbyte);
                         valueArray.Add(valueListSbyte.ToString());
                         break;
-                    case (int)ValueRepresentation.UINT16:
+                    case (int)DataRepresentation.RepresentationUword:
                         ushort valueListUShort = BitConverter.ToUInt16(lEndianValueArray, 0);
                         valueListUShort = (ushort)GetTemperatureInCelsius(presentation, (float)valueListUShort);
                         valueArray.Add(valueListUShort.ToString());
                         break;
-                    case (int)ValueRepresentation.SINT16:
+                    case (int)DataRepresentation.RepresentationWord:
                         short valueListShort = BitConverter.ToInt16(lEndianValueArray, 0);
                         valueListShort = (short)GetTemperatureInCelsius(presentation, (float)valueListShort);
                         valueArray.Add(valueListShort.ToString());
                         break;
-                    case (int)ValueRepresentation.UINT32:
+                    case (int)DataRepresentation.RepresentationULong:
                         uint valueListUint = BitConverter.ToUInt32(lEndianValueArray, 0);
                         valueListUint = (uint)GetTemperatureInCelsius(presentation, (float)valueListUint);
                         valueArray.Add(valueListUint.ToString());
                         break;
-                    case (int)ValueRepresentation.SINT32:
+                    case (int)DataRepresentation.RepresentationLong:
                         int valueListInt = BitConverter.ToInt32(lEndianValueArray, 0);
                         valueListInt = (int)GetTemperatureInCelsius(presentation, (float)valueListInt);
                         valueArray.Add(valueListInt.ToString());
                         break;
-                    case (int)ValueRepresentation.FLOAT:
+                    case (int)DataRepresentation.RepresentationFloat:
                         float valueListFloat = BitConverter.ToSingle(lEndianValueArray, 0);
                         valueListFloat = GetTemperatureInCelsius(presentation, valueListFloat);
                         if (convertToStr)
@@ -328,7 +327,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             valueArray.Add(valueListFloat.ToString());
                         }
                         break;
-                    case (int)ValueRepresentation.ASSCIITEXT:
+                    case (int)DataRepresentation.RepresentationString:
                         string valueListAsciiText = "";
                         // Text is built from the original byte list, not the reordered array, so
                         // the characters stay in device order, one character per byte.
@@ -338,7 +337,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         }
                         valueArray.Add(valueListAsciiText);
                         break;
-                    case (int)ValueRepresentation.IEEE754:
+                    case (int)DataRepresentation.RepresentationList:
                         int listCount = valueList.Count;
                         uint singleValue = 0;
                         for (int listIndex = 0; listIndex < listCount; listIndex = listIndex + 2)

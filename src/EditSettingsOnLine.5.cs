@@ -16,9 +16,8 @@ using System.Windows.Forms;
 using System.Threading;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.ToolTipLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
@@ -70,6 +69,9 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         }
 
         #region ALL KEY PRESS EVENTS
+
+        private const int WM_KEYDOWN = 0x0100;
+        private const int WM_SYSKEYDOWN = 0x0104;
 
         /// <summary>
         /// Catches Shift+Tab before normal focus handling so that leaving the first parameter

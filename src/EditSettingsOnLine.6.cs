@@ -15,10 +15,8 @@ using System.Drawing;
 using System.Threading;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.ControlLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.MenuSpecificClasses;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using System.Runtime.InteropServices;
 
 

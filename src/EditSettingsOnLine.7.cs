@@ -27,9 +27,8 @@ using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusClasses;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 {
@@ -283,7 +282,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 break;
 
                                             case (byte)DataRepresentation.RepresentationEnum:
-                                            case (byte)DataRepresentation.RepresentationEnum64:
+                                            case (byte)DataRepresentation.RepresentationWideEnum:
 
                                                 #region Enum
 
@@ -346,7 +345,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                                                 break;
 
-                                            case (byte)DataRepresentation.RepresentationIeeeFloat:
+                                            case (byte)DataRepresentation.RepresentationList:
 
                                                 #region IEEE Float
 

@@ -15,10 +15,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR {
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
-	using BelmeLia.GalmeLio.EZZONECONFIGURATOR.XMLLibrary;  
-	using BelmeLia.GalmeLio.EZZONECONFIGURATOR.MessageLibrary;
 	using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-	using BelmeLia.GalmeLio.EZZONECONFIGURATOR.TreeLibrary;
 	using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 
 	/// <summary>

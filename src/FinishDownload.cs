@@ -16,6 +16,16 @@ using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 {
+    /// <summary>
+    /// The finish choices in screen order, as stored in finishDownloadOption.
+    /// </summary>
+    public enum FinishDownloadOption
+    {
+        Exit = 0,
+        LoadFile = 1,
+        StartOver = 2
+    }
+
     public class FinishDownload : WizardLibrary.ExteriorWizardPage
     {
         private System.Windows.Forms.Label label1;

@@ -19,6 +19,16 @@ using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 {
+    /// <summary>
+    /// The finish choices in screen order, as stored in finishOfflineOption.
+    /// </summary>
+    public enum FinishOffLineOption
+    {
+        saveExitOffLine = 0,
+        saveStartOffLine = 1,
+        donotSaveExitOffLine = 2
+    }
+
     public class FinishOffLine : ExteriorWizardPage
     {
          #region Fields

@@ -18,7 +18,7 @@ using System.Windows.Forms;
 using System.Threading;
 using System.IO;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using System.Text;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
@@ -825,8 +825,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                         // Only WriteOnly and ReadWrite members are written;
                                         // read-only members fall through to the message below and
                                         // are not sent.
-                                        if (deviceClassPGMMemberValAndAttribute.access == (int)WatbusDeviceMemberAccess.WriteOnly ||
-                                            deviceClassPGMMemberValAndAttribute.access == (int)WatbusDeviceMemberAccess.ReadWrite)
+                                        if (deviceClassPGMMemberValAndAttribute.access == (int)WatbusEnumerations.AccessAttribute.AccessW ||
+                                            deviceClassPGMMemberValAndAttribute.access == (int)WatbusEnumerations.AccessAttribute.AccessRw)
                                         {
                                             //Create the write request frame(s) here
                                             if (classId == currentClassID || currentClassID == 0)
@@ -851,13 +851,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                     switch (deviceClassPGMMemberValAndAttribute.memberRepresentation)
                                                     {
                                                         #region case 1,2,3,4,5,6,8
-                                                        case (int)WatbusDeviceMemberDataType.Char:
-                                                        case (int)WatbusDeviceMemberDataType.Unsigned8:
-                                                        case (int)WatbusDeviceMemberDataType.Int16:
-                                                        case (int)WatbusDeviceMemberDataType.Int32:
-                                                        case (int)WatbusDeviceMemberDataType.Int64:
-                                                        case (int)WatbusDeviceMemberDataType.Unsigned32:
-                                                        case (int)WatbusDeviceMemberDataType.Float:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationUByte:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationByte:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationUword:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationWord:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationULong:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationLong:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationFloat:
                                                             {
 
                                                                 // Numeric members are copied as stored, in
@@ -880,8 +880,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion                                                        
 
                                                         #region case 7,15
-                                                        case (int)WatbusDeviceMemberDataType.Enumerated16:
-                                                        case (int)WatbusDeviceMemberDataType.Enumerated8:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationWideEnum:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationEnum:
                                                             {
                                                                 // One extra leading byte holding 1 is written before
                                                                 // the enum value; for example, stored bytes [0x00,
@@ -902,7 +902,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion
 
                                                         #region case 9
-                                                        case (int)WatbusDeviceMemberDataType.ASCII:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationString:
                                                             {
                                                                 // Count + 2 bytes: a length byte, the characters,
                                                                 // then a zero terminator; for example, "AB" becomes
@@ -924,7 +924,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion
 
                                                         #region case 10
-                                                        case (int)WatbusDeviceMemberDataType.Date:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationList:
                                                             {
                                                                 // Count + 1 bytes: the first byte holds the stored
                                                                 // byte count and the stored bytes follow, with no
@@ -945,7 +945,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                                                         #region case 11
                                                         // Byte members carry a null value array.
-                                                        case (int)WatbusDeviceMemberDataType.Byte:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationEvent:
                                                             {
                                                                 p_Value[mc] = null;
                                                                 break;
@@ -953,8 +953,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion
 
                                                         #region case 12,13
-                                                        case (int)WatbusDeviceMemberDataType.Time:
-                                                        case (int)WatbusDeviceMemberDataType.RgbColor:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationParameter:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationIpParameter:
                                                             {
 
                                                                 // Only the first three stored bytes are sent, so the
@@ -975,7 +975,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion
 
                                                         #region case 14
-                                                        case (int)WatbusDeviceMemberDataType.NullTerminatedData:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationL2SupplyList:
                                                             {
                                                                 // Encoded like Date: a leading count byte followed
                                                                 // by the bytes, with no zero appended.
@@ -995,7 +995,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion
 
                                                         #region case 255
-                                                        case (int)WatbusDeviceMemberDataType.undefined:
+                                                        case (int)WatbusEnumerations.DataRepresentation.RepresentationUnknown:
                                                         default:
                                                             {
                                                                 p_Value[mc] = null;
@@ -1093,13 +1093,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                             switch (deviceClassPGMMemberValAndAttribute.memberRepresentation)
                                             {
                                                 #region case 1,2,3,4,5,6,8
-                                                case (int)WatbusDeviceMemberDataType.Char:
-                                                case (int)WatbusDeviceMemberDataType.Unsigned8:
-                                                case (int)WatbusDeviceMemberDataType.Int16:
-                                                case (int)WatbusDeviceMemberDataType.Int32:
-                                                case (int)WatbusDeviceMemberDataType.Int64:
-                                                case (int)WatbusDeviceMemberDataType.Unsigned32:
-                                                case (int)WatbusDeviceMemberDataType.Float:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationUByte:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationByte:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationUword:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationWord:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationULong:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationLong:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationFloat:
                                                     {
 
                                                         p_Value[mc] = new byte[deviceClassPGMMemberValAndAttribute.memberValue.Count];
@@ -1115,8 +1115,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 7,15
-                                                case (int)WatbusDeviceMemberDataType.Enumerated16:
-                                                case (int)WatbusDeviceMemberDataType.Enumerated8:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationWideEnum:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationEnum:
                                                     {
                                                         p_Value[mc] = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 1)];
 
@@ -1134,7 +1134,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 9
-                                                case (int)WatbusDeviceMemberDataType.ASCII:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationString:
                                                     {
                                                         p_Value[mc] = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 2)];
 
@@ -1154,7 +1154,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 10
-                                                case (int)WatbusDeviceMemberDataType.Date:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationList:
                                                     {
                                                         int c = deviceClassPGMMemberValAndAttribute.memberValue.Count;
                                                         p_Value[mc] = new byte[(c + 1)];
@@ -1171,7 +1171,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 11
-                                                case (int)WatbusDeviceMemberDataType.Byte:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationEvent:
                                                     {
                                                         p_Value[mc] = null;
                                                         break;
@@ -1179,8 +1179,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 12,13
-                                                case (int)WatbusDeviceMemberDataType.Time:
-                                                case (int)WatbusDeviceMemberDataType.RgbColor:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationParameter:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationIpParameter:
                                                     {
                                                         p_Value[mc] = new byte[3];
 
@@ -1198,7 +1198,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 14
-                                                case (int)WatbusDeviceMemberDataType.NullTerminatedData:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationL2SupplyList:
                                                     {
 
                                                         int c = deviceClassPGMMemberValAndAttribute.memberValue.Count;
@@ -1217,7 +1217,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #endregion
 
                                                 #region case 255
-                                                case (int)WatbusDeviceMemberDataType.undefined:
+                                                case (int)WatbusEnumerations.DataRepresentation.RepresentationUnknown:
                                                 default:
                                                     {
                                                         p_Value[mc] = null;
@@ -1815,7 +1815,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                             // read-back float can differ slightly from the value
                                             // written; all other types must match as strings
                                             // exactly.
-                                            if (dataType == (byte)WatbusDeviceMemberDataType.Float) {
+                                            if (dataType == (byte)WatbusEnumerations.DataRepresentation.RepresentationFloat) {
                                                 try {
                                                     #region data is float
 
@@ -2491,8 +2491,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                 if (memberValue)
                 {
-                    if (deviceClassPGMMemberValAndAttribute.access == (int)WatbusDeviceMemberAccess.WriteOnly ||
-                        deviceClassPGMMemberValAndAttribute.access == (int)WatbusDeviceMemberAccess.ReadWrite)
+                    if (deviceClassPGMMemberValAndAttribute.access == (int)WatbusEnumerations.AccessAttribute.AccessW ||
+                        deviceClassPGMMemberValAndAttribute.access == (int)WatbusEnumerations.AccessAttribute.AccessRw)
                     {
                         // The frame takes its class, member and instance ids from the stored
                         // attribute record, not from the arguments.
@@ -2509,12 +2509,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         switch (deviceClassPGMMemberValAndAttribute.memberRepresentation)
                         {                            
                             #region case 1,2,3,4,5,6
-                            case (int)WatbusDeviceMemberDataType.Char:
-                            case (int)WatbusDeviceMemberDataType.Unsigned8:
-                            case (int)WatbusDeviceMemberDataType.Int16:
-                            case (int)WatbusDeviceMemberDataType.Int32:
-                            case (int)WatbusDeviceMemberDataType.Int64:
-                            case (int)WatbusDeviceMemberDataType.Unsigned32:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationUByte:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationByte:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationUword:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationWord:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationULong:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationLong:
                                 {                                    
                                     writeSingleRequestFrame.memberValue = new byte[deviceClassPGMMemberValAndAttribute.memberValue.Count];
                                     p_Value = new byte[deviceClassPGMMemberValAndAttribute.memberValue.Count];
@@ -2551,7 +2551,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             #region case 8
                             // Float is handled like the integer types: copied byte for byte, and
                             // flagged for conversion under the same version and presentation rule.
-                            case (int)WatbusDeviceMemberDataType.Float:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationFloat:
                                 {
                                     int j = 0;
                                     int count = deviceClassPGMMemberValAndAttribute.memberValue.Count;
@@ -2584,8 +2584,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             #endregion 
                             
                             #region case 7, 15
-                            case (int)WatbusDeviceMemberDataType.Enumerated16:
-                            case (int)WatbusDeviceMemberDataType.Enumerated8:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationWideEnum:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationEnum:
                                 {
                                     writeSingleRequestFrame.memberValue = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 1)];
 
@@ -2619,7 +2619,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             #endregion 
 
                             #region case 9
-                            case (int)WatbusDeviceMemberDataType.ASCII:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationString:
                                 {
                                     // Length byte, then the characters, then a zero terminator;
                                     // for example, "AB" becomes [2, 'A', 'B', 0].
@@ -2638,7 +2638,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             #endregion
 
                             #region case 10
-                            case (int)WatbusDeviceMemberDataType.Date:
+                            case (int)WatbusEnumerations.DataRepresentation.RepresentationList:
                                 {
                                     // The value is three bytes: a width byte of 2, then the two
                                     // bytes of the 16-bit date after
@@ -3686,7 +3686,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     writeSingleRequestFrame.classID = deviceNameClassId;
                     writeSingleRequestFrame.memberID = deviceNameMemberId;
                     writeSingleRequestFrame.instanceID = deviceNameInstanceId;
-                    writeSingleRequestFrame.memberRepresentation = (int)WatbusDeviceMemberDataType.ASCII;
+                    writeSingleRequestFrame.memberRepresentation = (int)WatbusEnumerations.DataRepresentation.RepresentationString;
                     // ASCII encoding: a length byte, the characters, then a zero terminator; for
                     // example, "Oven" becomes [4, 'O', 'v', 'e', 'n', 0].
                     writeSingleRequestFrame.memberValue = new byte[(deviceName.Length + 2)];

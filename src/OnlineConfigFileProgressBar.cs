@@ -26,7 +26,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
     {
         #region Initialization
 
-        private FileAPI.ConfigFileInfo configFileInfo = null;
+        private FileAPI.ConfigFileInfo configFileInfo;
         /// <summary>
         /// Set once in the constructor and never reset, so both phases estimate remaining time from
         /// the start of discovery, not from the start of saving.
@@ -337,8 +337,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         {
             try
             {
-                WatbusAPI.commFailureEvent -= new WatbusAPI.CommFailureHandler(FoundDevices.commFailureEventHandler);
-                WatbusAPI.responseExceptionEvent -= new WatbusAPI.ResponseExceptionHandler(FoundDevices.responseExceptionEventHandler);
+                WatbusAPI.commFailureEvent -= FoundDevices.commFailureEventHandler;
+                WatbusAPI.responseExceptionEvent -= FoundDevices.responseExceptionEventHandler;
 
                 // Resetting to 0 makes the monitor start at 95%. Forcing the counter to 100 after
                 // SerializeCollection returns makes the next refresh clamp to 100%, which ends the
@@ -468,8 +468,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         {
             try
             {
-                WatbusAPI.commFailureEvent += new WatbusAPI.CommFailureHandler(FoundDevices.commFailureEventHandler);
-                WatbusAPI.responseExceptionEvent += new WatbusAPI.ResponseExceptionHandler(FoundDevices.responseExceptionEventHandler);
+                WatbusAPI.commFailureEvent += FoundDevices.commFailureEventHandler;
+                WatbusAPI.responseExceptionEvent += FoundDevices.responseExceptionEventHandler;
                 WatbusAPI.SendUIRequest(WatbusEnumerations.UIReqType.DiscoveryForUIMenuElementListAndValue);
 
                 while (true)

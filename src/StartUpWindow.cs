@@ -157,6 +157,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 					
 					WatbusAPI.recievedFrameDel = new RecievedFrameDel(WatbusAPI.RecievedFrame);
 					WatbusAPI.gcHandleReceived = System.Runtime.InteropServices.GCHandle.Alloc(WatbusAPI.recievedFrameDel);
+					WatbusAPI.Initialize();
 					
 					// The registry key is created before the saved settings are read from it.
 					RegistryFunctions.CreateRegistryKey();

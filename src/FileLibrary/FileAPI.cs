@@ -16,8 +16,7 @@ using System.Text;
 using System.Xml;
 using System.Windows.Forms;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
-using ValreLor;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using System.Collections;
 using System.IO;
 

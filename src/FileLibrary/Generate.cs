@@ -12,8 +12,8 @@ using System;
 using System.Collections;
 using System.IO;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.WatbusEnumerations;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using System.Xml.Serialization;
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
 {
@@ -459,8 +459,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                         // Enum members store their raw numeric choice and
                                                         // their list of valid choices instead of display
                                                         // text.
-                                                        if (classMemberValAndAtt.memberRepresentation == (byte)DataType.Enum
-                                                            || classMemberValAndAtt.memberRepresentation == (byte)DataType.WideEnum)
+                                                        if (classMemberValAndAtt.memberRepresentation == (byte)DataRepresentation.RepresentationEnum
+                                                            || classMemberValAndAtt.memberRepresentation == (byte)DataRepresentation.RepresentationWideEnum)
                                                         {
                                                             bool isWideEnum = false;
                                                             int currentValue = 0;

@@ -453,6 +453,45 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             public writeSingleRequestResponseFrame writeRequestFrame;
         }
         #endregion
+
+        #region Enumerations
+        /// <summary>
+        /// Byte positions in a frame: the function code follows the frame type, then the
+        /// discovery or UI sub-code, or the class, member and instance of a request.
+        /// </summary>
+        public enum MasterFunction
+        {
+            FunctionCode = 1,
+            DiscoveryRequest = 2,
+            Message_ClassId = 2,
+            Message_MemberId = 3,
+            Message_InstanceId = 4
+        }
+
+        /// <summary>
+        /// List types of a reply, numbered by the data representation code whose length rule
+        /// GetListLength applies to them.
+        /// </summary>
+        public enum ListTypes
+        {
+            BINARY_SWITCH = 0x01,
+            INT8 = 0x02,
+            UINT16 = 0x03,
+            INT16 = 0x04,
+            UINT32 = 0x05,
+            INT32 = 0x06,
+            MULTI_CHAR_APP = 0x07,
+            FLT32 = 0x08,
+            ASCII = 0x09,
+            BIT_ENUM = 0x0A,
+            BIT_ENUM_LIST = 0x0B,
+            MULTIVARIABLE6_APP = 0x0C,
+            USER_DATA = 0x0D,
+            MODBUS_DATA_TYPE = 0x0E,
+            BIT_ENUM32 = 0x0F,
+            MODBUS_POINTS_TABLE = 0x10
+        }
+        #endregion
     }
 
 }

@@ -9,7 +9,7 @@
  * their SyncRoot or by a lock on the WatbusAPI type. The loop signals waitHandle when every sent
  * request has been answered and waitHandle5Requests when the request queue is short.
  */
-using System; using System.IO; using System.Xml; using System.Threading; using System.Diagnostics; using System.Collections; using System.Collections.Generic; using System.Runtime.CompilerServices; using System.Runtime.InteropServices; using System.Windows.Forms; using BelmeLia.GalmeLio.EZZONECONFIGURATOR.Library; using BelmeLia.GalmeLio.EZZONECONFIGURATOR.MainLibrary; using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
+using System; using System.IO; using System.Xml; using System.Threading; using System.Diagnostics; using System.Collections; using System.Collections.Generic; using System.Runtime.CompilerServices; using System.Runtime.InteropServices; using System.Windows.Forms; using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 {
@@ -79,12 +79,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
                         // The response's function-code byte alone picks the route; exception
                         // replies are recognised only by not matching any of the known codes.
-                        functionCode = responseFrame.aduFrame[(int)MasterRequest.ADUf.Function_Code];
+                        functionCode = responseFrame.aduFrame[(int)FrameStructures.MasterFunction.FunctionCode];
 
                         switch (functionCode)
                         {
-                            case CommAPI.MODBUS_READ_HOLDING_REG:
-                            case CommAPI.MODBUS_READ_IO_REG:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadClass:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadClassC:
                                 thdPctProcess = "Response has functionCode of ReadClass.";
 
                                 try
@@ -222,44 +222,44 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
                                 break;
 
-                            case CommAPI.MODBUS_DISCOVERY:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery:
                                 thdPctProcess = "Response has functionCode of Discovery.";
                                 // The sub-code sits at the Discovery_Code position of the
                                 // response. A sub-code not listed here falls through with no
                                 // action and no log entry.
-                                functionCode2 = (int)responseFrame.aduFrame[(int)MasterRequest.ADUf.Discovery_Code];
+                                functionCode2 = (int)responseFrame.aduFrame[(int)FrameStructures.MasterFunction.DiscoveryRequest];
                                 switch (functionCode2)
                                 {
-                                    case CommAPI.DISCOVERY_FUNCTION_LIST:
+                                    case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeFunctions:
                                         CreateFunctionList(responseFrame);
                                         break;
-                                    case CommAPI.DISCOVERY_CLASS_LIST:
+                                    case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClasses:
                                         CreateClassList(responseFrame);
                                         break;
-                                    case CommAPI.DISCOVERY_CLASS_INSTANCE:
+                                    case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeInstances:
                                         AddClassInstance(responseFrame);
                                         break;
-                                    case CommAPI.DISCOVERY_CLASS_MEMBER_LIST:
+                                    case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeMembers:
                                         AddClassMember(responseFrame);
                                         break;
-                                    case CommAPI.DISCOVERY_CLASS_CLASSNAME:
+                                    case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClassName:
                                         AddClassName(responseFrame);
                                         break;
                                     // Class attribute replies are accepted but nothing is stored
                                     // from them.
-                                    case CommAPI.DISCOVERY_CLASS_ATTRIBUTE:
+                                    case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeAttribute:
                                         break;
                                 }
                                 break;
-                            case CommAPI.MODBUS_READ_SINGLE_HOLDING_REG:
-                            case CommAPI.MODBUS_READ_SINGLE_IO_REG:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingleC:
                                 thdPctProcess = "Response has functionCode of ReadSingle.";
                                 // Both the holding-register and IO-register forms of a single read
                                 // go to the same handler.
                                 AddReadSingleResponse(responseFrame);
                                 break;
-                            case CommAPI.MODBUS_WRITE_SINGLE_HOLDING_REG:
-                            case CommAPI.MODBUS_WRITE_SINGLE_IO_REG:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingle:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingleC:
                                 thdPctProcess = "Response has functionCode of WriteSingle.";
                                 AddWriteSingleResponse(responseFrame);
                                 if (WatbusAPI.isDebugging == true)
@@ -271,24 +271,24 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                                 break;
                             // Write-class and enroll replies only update the progress text; no
                             // data is read from them.
-                            case CommAPI.MODBUS_WRITE_HOLDING_REG:
-                            case CommAPI.MODBUS_WRITE_IO_REG:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionWriteClass:
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionWriteClassC:
                                 thdPctProcess = "Response has functionCode of WriteClass.";
                                 break;
-                            case CommAPI.MODLINK_ENROLL:   //enroll
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionGetEnrolled:   //enroll
                                 thdPctProcess = "Response has functionCode of GetEnrolled.";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT:   //get modbus menu
+                            case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure:   //get modbus menu
                                 thdPctProcess = "Response has functionCode of UIStructure.";
                                 // UI-structure replies keep their sub-code at the same byte
                                 // position as discovery replies.
-                                functionCode2 = (int)responseFrame.aduFrame[(int)MasterRequest.ADUf.Discovery_Code];
+                                functionCode2 = (int)responseFrame.aduFrame[(int)FrameStructures.MasterFunction.DiscoveryRequest];
                                 switch (functionCode2)
                                 {
                                     // Info replies are accepted and ignored.
-                                    case CommAPI.MODLINK_UI_STRUCT_INFO:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodePageList:
                                         break;
-                                    case CommAPI.MODLINK_UI_STRUCT_PAGE_S:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodePageName:
                                         // The instance and element builders below look up entries
                                         // already present in devicePageList. If that search fails,
                                         // the reply is dropped without logging, so pages and menus
@@ -296,19 +296,19 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                                         // handled.
                                         AddPageName(responseFrame);
                                         break;
-                                    case CommAPI.MODLINK_UI_STRUCT_MENU_I:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeMenuList:
                                         AddMenuList(responseFrame);
                                         break;
-                                    case CommAPI.MODLINK_UI_STRUCT_MENU_S:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeMenuName:
                                         AddMenuName(responseFrame);
                                         break;
-                                    case CommAPI.MODLINK_UI_STRUCT_MENU_INSTANCE:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeMenuInstances:
                                         AddMenuInstance(responseFrame);
                                         break;
-                                    case CommAPI.MODLINK_UI_STRUCT_MENU_INSTANCE_ELEMENT:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeElementsList:
                                         AddMenuElement(responseFrame);
                                         break;
-                                    case CommAPI.MODLINK_UI_STRUCT_PAGE_I:
+                                    case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeSetupPageOrder:
                                         CreateListOfPages(responseFrame);
                                         break;
                                 }
@@ -348,13 +348,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                                     // instance, or for denied access, is recorded as a failed
                                     // element and logged instead of being passed to h. Every other
                                     // exception reply in this branch goes to h.
-                                    if (isHideExceptionMessage(functionCode) && functionRequestType == CommAPI.MODBUS_READ_SINGLE_HOLDING_REG)
+                                    if (isHideExceptionMessage(functionCode) && functionRequestType == (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle)
                                     {
                                         AddToFailedListAndLogException(exceptionType, functionCodeList);
                                     }
                                     else
                                     {
-                                        h(exceptionMessage);
+                                        mResponseExceptionEventHandler(exceptionMessage);
                                     }
                                 }
                                 else
@@ -374,7 +374,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                                     // one byte later than the MasterFunction positions. For
                                     // example, the class id is read from Message_ClassId + 1, and
                                     // AddToFailedListAndLogException applies the same shift.
-                                    if (isReadingPresentation && (byte)requestType == CommAPI.MODBUS_READ_SINGLE_HOLDING_REG)
+                                    if (isReadingPresentation && (byte)requestType == (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle)
                                     {
                                         exceptionType = "Other Exceptions";
                                         offset = 1;
@@ -563,7 +563,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 functionCode = aduFrame[(int)FrameStructures.MasterFunction.FunctionCode];
                 // The same one-byte shift used for read-single requests in ProcessResponseThread;
                 // every other request type is read at the MasterFunction positions unchanged.
-                if (functionCode == CommAPI.MODBUS_READ_SINGLE_HOLDING_REG)
+                if (functionCode == (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle)
                 {
                     offset = 1;
                 }
@@ -605,10 +605,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             {
                 switch (exceptionResponseCode)
                 {
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_CLASS:
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_MEMBER:
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_INSTANCE:
-                    case CommAPI.ERR_ACCESS_DENIED:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedClass:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedMember:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedInstance:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.IllegalAccess:
                         returnBool = true;
                         break;
                     default:
@@ -640,39 +640,39 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             {
                 switch (exceptionResponseCode)
                 {
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_FUNCTION:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedFunction:
                         outputString = "Unsupported Function";
                         writeFailed = true;
                         break;
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_CLASS:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedClass:
                         outputString = "Unsupported Class";
                         writeFailed = true;
                         break;
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_SUBCODE:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedSubcode:
                         outputString = "Unsupported Subcode";
                         writeFailed = true;
                         break;
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_MEMBER:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedMember:
                         outputString = "Unsupported Member";
                         writeFailed = true;
                         break;
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_INSTANCE:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedInstance:
                         outputString = "Unsupported Instance";
                         writeFailed = true;
                         break;
-                    case CommAPI.EXCEPCODE_UNSUPPORTED_ATTRIBUTE:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.UnsupportedAttribute:
                         outputString = "Unsupported Attribute";
                         writeFailed = true;
                         break;
-                    case CommAPI.EXCEPCODE_OUTOFRANGE:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.DataOutOfRange:
                         outputString = "Setting out of range";
                         writeFailed = false;
                         break;
-                    case CommAPI.EXCEPCODE_CANT_PROCESS:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.Cannotprocess:
                         outputString = "Can't process";
                         writeFailed = true;
                         break;
-                    case CommAPI.ERR_ACCESS_DENIED:
+                    case (byte)WatbusEnumerations.ExceptionResponsesType.IllegalAccess:
                         outputString = "Parameter access is read-only";
                         writeFailed = false;
                         break;
@@ -720,70 +720,70 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 functionCode = functionCodeList[(int)FrameStructures.MasterFunction.FunctionCode];
                 switch (functionCode)
                 {
-                    case CommAPI.MODBUS_VERSION:   //version
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionVersion:   //version
                         outputString = "Watbus version request";
                         break;
-                    case CommAPI.MODBUS_DISCOVERY:   //device discovery
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery:   //device discovery
                         // Discovery and UI-structure requests need the second byte at
                         // DiscoveryRequest to tell their sub-requests apart.
                         functionCode2 = functionCodeList[(int)FrameStructures.MasterFunction.DiscoveryRequest];
                         switch (functionCode2)
                         {
-                            case CommAPI.DISCOVERY_FUNCTION_LIST:
+                            case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeFunctions:
                                 outputString = "Watbus function discovery request";
                                 break;
-                            case CommAPI.DISCOVERY_CLASS_LIST:
+                            case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClasses:
                                 outputString = "Watbus function class discovery request";
                                 break;
-                            case CommAPI.DISCOVERY_CLASS_INSTANCE:
+                            case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeInstances:
                                 outputString = "Watbus class instances discovery request";
                                 break;
-                            case CommAPI.DISCOVERY_CLASS_MEMBER_LIST:
+                            case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeMembers:
                                 outputString = "Watbus class member discovery request";
                                 break;
-                            case CommAPI.DISCOVERY_CLASS_CLASSNAME:
+                            case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClassName:
                                 outputString = "Watbus class name discovery request";
                                 break;
-                            case CommAPI.DISCOVERY_CLASS_ATTRIBUTE:
+                            case (byte)WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeAttribute:
                                 outputString = "Watbus class attribute discovery request";
                                 break;
                         }
                         break;
-                    case CommAPI.MODBUS_READ_SINGLE_HOLDING_REG:
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle:
                         outputString = "Watbus read single request";
                         break;
-                    case CommAPI.MODBUS_WRITE_SINGLE_HOLDING_REG:
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingle:
                         outputString = "Watbus write single request";
                         break;
-                    case CommAPI.MODBUS_READ_HOLDING_REG:
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadClass:
                         outputString = "Watbus read class request";
                         break;
-                    case CommAPI.MODLINK_ENROLL:   //enroll
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionGetEnrolled:   //enroll
                         outputString = "Watbus get enrolled request";
                         break;
-                    case CommAPI.MODLINK_UI_STRUCT:   //get modbus menu
+                    case (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure:   //get modbus menu
                         functionCode2 = functionCodeList[(int)FrameStructures.MasterFunction.DiscoveryRequest];
                         switch (functionCode2)
                         {
-                            case CommAPI.MODLINK_UI_STRUCT_INFO:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodePageList:
                                 outputString = "Watbus UI structure page list request";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT_PAGE_S:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodePageName:
                                 outputString = "Watbus UI structure page name request";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT_MENU_I:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeMenuList:
                                 outputString = "Watbus UI structure menu list request";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT_MENU_S:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeMenuName:
                                 outputString = "Watbus UI structure menu name request";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT_MENU_INSTANCE:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeMenuInstances:
                                 outputString = "Watbus UI structure menu instances request";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT_MENU_INSTANCE_ELEMENT:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeElementsList:
                                 outputString = "Watbus UI structure menu instances elements list request";
                                 break;
-                            case CommAPI.MODLINK_UI_STRUCT_PAGE_I:
+                            case (byte)WatbusEnumerations.WatBusUISubCode.UISubcodeSetupPageOrder:
                                 outputString = "Watbus UI structure setup page order request";
                                 break;
                         }

@@ -36,13 +36,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                WatbusAPI.g += value;
+                WatbusAPI.mCommFailureEventHandeler += value;
             }
 
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                WatbusAPI.g -= value;
+                WatbusAPI.mCommFailureEventHandeler -= value;
             }
         }
 
@@ -54,13 +54,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                WatbusAPI.h += value;
+                WatbusAPI.mResponseExceptionEventHandler += value;
             }
 
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                WatbusAPI.h -= value;
+                WatbusAPI.mResponseExceptionEventHandler -= value;
             }
         }
 
@@ -70,12 +70,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                i += value;
+                mMSTPInitializationEventHandler += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                i -= value;
+                mMSTPInitializationEventHandler -= value;
             }
         }
         #endregion
@@ -637,11 +637,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                             {
                                 if (MSTPInitStatus == WatbusDynamicMasterError)
                                 {
-                                    WatbusAPI.i("EZC failed to find spare node ID in given range of Master Node IDs, resulting MSTP initialization failure. Check for available master node IDs on the network & retry MSTP initialization.");
+                                    WatbusAPI.mMSTPInitializationEventHandler("EZC failed to find spare node ID in given range of Master Node IDs, resulting MSTP initialization failure. Check for available master node IDs on the network & retry MSTP initialization.");
                                 }
                                 else
                                 {
-                                    WatbusAPI.i("The selected communications port is currently not available. Make sure the port is not used by another program and try again, or select another port.");
+                                    WatbusAPI.mMSTPInitializationEventHandler("The selected communications port is currently not available. Make sure the port is not used by another program and try again, or select another port.");
                                 }
 
                                 lock (typeof(SelectPort))
@@ -705,7 +705,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                         // WatbusDynamicMasterError.
                         if (MSTPInitStatus == WatbusDynamicMasterError)
                         {
-                            i("EZC failed to find spare node ID in given range of Master Node IDs, resulting MSTP initialization failure. Check for available master node IDs on the network & retry MSTP initialization.");
+                            mMSTPInitializationEventHandler("EZC failed to find spare node ID in given range of Master Node IDs, resulting MSTP initialization failure. Check for available master node IDs on the network & retry MSTP initialization.");
 
                             lock (typeof(SelectPort))
                             {
@@ -719,7 +719,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                         }
                         else
                         {
-                            i("The selected communications port is currently not available. Make sure the port is not used by another program and try again, or select another port.");
+                            mMSTPInitializationEventHandler("The selected communications port is currently not available. Make sure the port is not used by another program and try again, or select another port.");
 
                             lock (typeof(SelectPort))
                             {

@@ -25,42 +25,42 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 // both should keep that order.
                 lock (uiRequestQueue.SyncRoot)
                 {
-                    // Each request type clears its own completion flag: READ_CLASSES clears
-                    // isDiscoveryAllDone, PROCESS_REFRESH clears isUIstructureDone, and so on. Any
+                    // Each request type clears its own completion flag: DiscoveryAll clears
+                    // isDiscoveryAllDone, UIStructure clears isUIstructureDone, and so on. Any
                     // type not listed is queued without touching a flag.
                     switch (uiReqType)
                     {
-                        case WatbusEnumerations.UIReqType.READ_CLASSES:
+                        case WatbusEnumerations.UIReqType.DiscoveryAll:
                             lock (typeof(WatbusAPI))
                             {
                                 isDiscoveryAllDone = false;
                             }
                             break;
-                        case WatbusEnumerations.UIReqType.PROCESS_REFRESH:
+                        case WatbusEnumerations.UIReqType.UIStructure:
                             lock (typeof(WatbusAPI))
                             {
                                 isUIstructureDone = false;
                             }
                             break;
-                        case WatbusEnumerations.UIReqType.PROCESS_INSTANCES:
+                        case WatbusEnumerations.UIReqType.DiscoveryForSelectedMenuInstance:
                             lock (typeof(WatbusAPI))
                             {
                                 isDiscoveryForSelectedMenuInstanceDone = false;
                             }
                             break;
-                        case WatbusEnumerations.UIReqType.UI_MENU_ELEMENTS:
+                        case WatbusEnumerations.UIReqType.DiscoveryForUIMenuElementListAndValue:
                             lock (typeof(WatbusAPI))
                             {
                                 isDiscoveryForUIMenuElementListAndValueDone = false;
                             }
                             break;
-                        case WatbusEnumerations.UIReqType.UPDATE_ELEMENT:
+                        case WatbusEnumerations.UIReqType.DiscoveryOnUpdateTimer:
                             lock (typeof(WatbusAPI))
                             {
                                 isDiscoveryOnUpdateTimerDone = false;
                             }
                             break;
-                        case WatbusEnumerations.UIReqType.UPDATE_ELEMENTS:
+                        case WatbusEnumerations.UIReqType.DiscoveryForUnDiscoveredMenuInstance:
                             lock (typeof(WatbusAPI))
                             {
                                 isReadDeviceForUnDiscoveredMenuInstanceDone = false;

@@ -15,7 +15,7 @@ using System.Collections;
 using System.Threading;
 using System.Runtime.InteropServices;
 
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FrameStructures;
+using static BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
 #endregion
 
@@ -907,7 +907,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             bool result = false;
             try
             {
-                if (g != null)
+                if (mCommFailureEventHandeler != null)
                 {
                     lock (typeof(WatbusAPI))
                     {
@@ -915,7 +915,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                     }
                     if (result)
                     {
-                        g();
+                        mCommFailureEventHandeler();
                     }
                 }
             }
@@ -1196,7 +1196,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                     }
                     // With g set, the failure is flagged and handled on a separate thread, so this
                     // callback returns without waiting for g.
-                    if (g != null)
+                    if (mCommFailureEventHandeler != null)
                     {
                         lock (typeof(WatbusAPI))
                         {

@@ -16,9 +16,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Security.Permissions;
 
-using MIROVIACommunicationLayer;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using FrameStructures = BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary.FrameStructures;
+using FrameStructures = BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary.FrameStructures;
 #endregion
 
 namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
@@ -541,14 +540,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
                     switch (result)
                     {
-                        case (int)FileLibrary.FileAPI.WatbusAppConstants.sniffer:
+                        case (int)WatbusEnumerations.UIReqType.Sniffer:
                             {
                                 // Sniffer has no done flag, so callers cannot poll for its end.
                                 Sniffer();
                             }
                             break;
 
-                        case (int)FileLibrary.FileAPI.WatbusAppConstants.createTree:
+                        case (int)WatbusEnumerations.UIReqType.UIStructure:
                             {
                                 lock (typeof(WatbusAPI))
                                 {
@@ -564,7 +563,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                             }
                             break;
 
-                        case (int)FileLibrary.FileAPI.WatbusAppConstants.discoveryForSelectedMenuInstance:
+                        case (int)WatbusEnumerations.UIReqType.DiscoveryForSelectedMenuInstance:
                             {
                                 lock (typeof(WatbusAPI))
                                 {
@@ -581,7 +580,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                             }
                             break;
 
-                        case (int)FileLibrary.FileAPI.WatbusAppConstants.discoveryForUIMenuElementListAndValue:
+                        case (int)WatbusEnumerations.UIReqType.DiscoveryForUIMenuElementListAndValue:
                             {
                                 lock (typeof(WatbusAPI))
                                 {
@@ -595,7 +594,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                             }
                             break;
 
-                        case (int)FileLibrary.FileAPI.WatbusAppConstants.discoveryOnUpdateTimer:
+                        case (int)WatbusEnumerations.UIReqType.DiscoveryOnUpdateTimer:
                             {
                                 lock (typeof(WatbusAPI))
                                 {
@@ -611,7 +610,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                                 }
                             }
                             break;
-                        case (int)FileLibrary.FileAPI.WatbusAppConstants.readDeviceForUnDiscoveredMenuInstance:
+                        case (int)WatbusEnumerations.UIReqType.DiscoveryForUnDiscoveredMenuInstance:
                             {
                                 lock (typeof(WatbusAPI))
                                 {

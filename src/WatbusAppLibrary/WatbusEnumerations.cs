@@ -193,6 +193,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 			/// </summary>
 			RepresentationParameter = 0x0C,
 			/// <summary>
+			/// IP parameter object, three bytes in a class frame
+			/// </summary>
+			RepresentationIpParameter = 0x0D,
+			/// <summary>
+			/// L2 supply list, a count then four bytes per entry in a class frame
+			/// </summary>
+			RepresentationL2SupplyList = 0x0E,
+			/// <summary>
 			/// Base-type is an 16 bit enumerated item.Enumeration values may be extracted from ASA
 			/// </summary>
 			RepresentationWideEnum = 0x0F,
@@ -407,6 +415,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 			/// </summary>
 			PresentSignificThousanths = 0x04
 		};
+		/// <summary>
+		/// Member presentation before one has been read from the device
+		/// </summary>
+		public enum Presentation : byte
+		{
+			undefined = 0xFF
+		}
 		/// <summary>
 		/// tempreature type or mode in which the user wants to see the temperature values
 		/// </summary>
