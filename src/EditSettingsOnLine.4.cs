@@ -342,7 +342,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         uint singleValue = 0;
                         for (int listIndex = 0; listIndex < listCount; listIndex = listIndex + 2)
                         {
-                            singleValue = (uint)(byte)valueList[0] * 256 + (byte)valueList[1];
+                            singleValue = (uint)(byte)valueList[listIndex] * 256 + (byte)valueList[listIndex + 1];
                             valueArray.Add(singleValue.ToString());
                         }
                         break;
@@ -464,11 +464,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             result = GetFileName(helpID, ref fileName);
                             if (result == true)
                             {
-                                // After "Error.rtf" has been shown, the next lookup always reloads
-                                // and adds the help ID to the end of the text. Other files are
+                                // "Error.rtf", shown when no file has this help ID, is always
+                                // reloaded with the help ID added to the end of the text. Other files are
                                 // loaded only when the name differs from the one already shown, so
                                 // hovering over the same parameter again does not reread the file.
-                                if (currentParameterHelpFileName.CompareTo("Error.rtf") == 0)
+                                if (fileName.CompareTo("Error.rtf") == 0)
                                 {
                                     string rtfHelpFileName = FileAPI.rtfHelpFiles + @"\" + fileName; 
                                     parameterHelpRichTextBox.LoadFile(rtfHelpFileName, RichTextBoxStreamType.RichText);
@@ -813,7 +813,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                     MessageBox.Show("The value could not be updated.", "EZ-ZONE® CONFIGURATOR",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                                     ((ComboBox)sender).SelectedItem = null;
-                                    ((ComboBox)sender).SelectedItem = tagArray[6].ToString();
+                                    SelectItemByText((ComboBox)sender, tagArray[6].ToString());
                                     break;
 
                                 case WriteResultType.MinMaxError:
@@ -834,7 +834,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                 "EZ-ZONE® CONFIGURATOR",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             ((ComboBox)sender).SelectedItem = null;
-                            ((ComboBox)sender).SelectedItem = tagArray[6].ToString();
+                            SelectItemByText((ComboBox)sender, tagArray[6].ToString());
                         }
                     }
                     else
@@ -843,7 +843,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             "EZ-ZONE® CONFIGURATOR",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                         ((ComboBox)sender).SelectedItem = null;
-                        ((ComboBox)sender).SelectedItem = tagArray[6].ToString();
+                        SelectItemByText((ComboBox)sender, tagArray[6].ToString());
                     }
                 }
 
@@ -883,7 +883,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         string[] tempTag = (string[])((ComboBox)sender).Tag;
                         if (tempTag != null)
                         {
-                            ((ComboBox)sender).SelectedItem = tempTag[6].ToString();
+                            SelectItemByText((ComboBox)sender, tempTag[6].ToString());
                         }
                         break;
                 }

@@ -406,7 +406,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                             {
                                                                 if (Convert.ToBoolean(Tag[9]) == false)
                                                                 {
-                                                                    ((TextBox)control).Validated += null;
+                                                                    ((TextBox)control).Validated -= new EventHandler(textBox_Validated);
                                                                 }
 
                                                                 ((TextBox)control).Text = Convert.ToString(guiMemberValue.memberValue[0]);
@@ -445,10 +445,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                             {
                                                                 if (Convert.ToBoolean(Tag[7]) == false)
                                                                 {
-                                                                    ((ComboBox)control).SelectedIndexChanged += null;
+                                                                    ((ComboBox)control).SelectedIndexChanged -= new EventHandler(comboBox_SelectedIndexChanged);
                                                                 }
 
-                                                                ((ComboBox)control).SelectedItem = Convert.ToString(guiMemberValue.memberValue[0]);
+                                                                SelectItemByText((ComboBox)control, Convert.ToString(guiMemberValue.memberValue[0]));
                                                                 // For combo boxes Tag[6] holds the last selected
                                                                 // item text. It is only updated when the device
                                                                 // value matched an item, so SelectedItem is
@@ -457,7 +457,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                                 {
                                                                     if (((ComboBox)control).SelectedItem != null)
                                                                     {
-                                                                        Tag[6] = ((ComboBox)control).SelectedItem.ToString();
+                                                                        Tag[6] = ((enumItems)((ComboBox)control).SelectedItem).Text;
                                                                     }
                                                                 }
 
@@ -594,7 +594,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                 // The range check uses the raw float limits, not the display values stored in the
                 // tag, together with the member's presentation and value representation.
-                if (Utilities.CompareMaxMinValue(deviceClassMemberValAndAttribute.presentation, deviceClassMemberValAndAttribute.valueRepresentation, memberValue, floatMaxValue.ToString(), floatMinValue.ToString()) == false)
+                if (Utilities.CompareMaxMinValue(deviceClassMemberValAndAttribute.presentation, deviceClassMemberValAndAttribute.valueRepresentation, memberValue, LimitToText(maxValue, (DataRepresentation)deviceClassMemberValAndAttribute.maxValueRepresentation), LimitToText(minValue, (DataRepresentation)deviceClassMemberValAndAttribute.minValuePreresentation)) == false)
                 {
                     if (WatbusAPI.isDebugging == true)
                     {

@@ -97,6 +97,21 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         }
 
         /// <summary>
+        /// Selects the item whose Text is the given option name; no match leaves the selection.
+        /// </summary>
+        private static void SelectItemByText(ComboBox comboBox, string text)
+        {
+            foreach (enumItems item in comboBox.Items)
+            {
+                if (item.Text == text)
+                {
+                    comboBox.SelectedItem = item;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
         /// Signatures for calls handed to Control.Invoke, so that work started on another thread
         /// runs on the thread that owns the page's controls.
         /// </summary>
@@ -355,7 +370,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 // value.
                                                 writeSingleRequestFrame.memberValue = new byte[3];
 
-                                                UInt16 val = Convert.ToUInt16(sourceClassMemberValAttribute.memberValue);
+                                                UInt16 val = (UInt16)((byte)sourceClassMemberValAttribute.memberValue[0] * 256 + (byte)sourceClassMemberValAttribute.memberValue[1]);
 
                                                 writeSingleRequestFrame.memberValue[0] = (byte)2;
 
@@ -780,7 +795,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             return value;
         }
 
-
+        /// <summary>
+        /// A limit as text for the range check, whole for 32-bit integers, which float text would
+        /// round into an exponent form.
+        /// </summary>
+        private static string LimitToText(byte[] arrayValue, DataRepresentation representation)
+        {
+            if (representation == DataRepresentation.RepresentationULong)
+                return BitConverter.ToUInt32(arrayValue, 0).ToString();
+            if (representation == DataRepresentation.RepresentationLong)
+                return BitConverter.ToInt32(arrayValue, 0).ToString();
+            return ArrayToFloat(arrayValue, representation).ToString("R");
+        }
 
         #endregion
     }

@@ -524,6 +524,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR {
 					//Clearing failedElementList
 					WatbusAPI.failedElementList.Clear();
 
+				// FoundDevices detached these handlers for the scan; the edit page reports
+				// failures and exception replies through them again.
+				WatbusAPI.commFailureEvent -= FoundDevices.commFailureEventHandler;
+				WatbusAPI.responseExceptionEvent -= FoundDevices.responseExceptionEventHandler;
+				WatbusAPI.commFailureEvent += FoundDevices.commFailureEventHandler;
+				WatbusAPI.responseExceptionEvent += FoundDevices.responseExceptionEventHandler;
+
 				//when parameterMenuTreeView needs to be recreated
 				if(recreateTree == true)
 				{
@@ -801,6 +808,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR {
 					}//End of on parameterMenuTreeView has minimum nodes
 					else
 					{
+						StopTimer();
 						//Return the returnString
 						return returnString; 
 					}//End of what if there is just one node in the TreeView

@@ -70,6 +70,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 }
                 DebugMessageWriterThread = new Thread(new ThreadStart(DebugMessageWriter));
                 DebugMessageWriterThread.Name = "DebugMessageWriter";
+                DebugMessageWriterThread.IsBackground = true;
                 DebugMessageWriterThread.Start();
                 isOpen = true;
                 Thread.Sleep(10);

@@ -91,6 +91,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
 
                 ErrorMessageWriterThread = new Thread(new ThreadStart(ErrorMessageWriter));
                 ErrorMessageWriterThread.Name = "ErrorMessageWriter";
+                ErrorMessageWriterThread.IsBackground = true;
                 ErrorMessageWriterThread.Start();
 
                 isOpen = true;

@@ -19,6 +19,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
 		{
             // Makes sure the seven settings subkeys exist under HKEY_CURRENT_USER\SOFTWARE, since
             // GetKeyValue never creates a key and would otherwise fail for a missing one.
+            // SOFTWARE itself is missing on a new profile under Mono.
+            Registry.CurrentUser.CreateSubKey("SOFTWARE");
             CheckRegistryKey(@"EZ-Zone-Configurator\AdvancedComSettings");
             CheckRegistryKey(@"EZ-Zone-Configurator\EditSettingsWindow");
             CheckRegistryKey(@"EZ-Zone-Configurator\CopySettings");

@@ -1334,8 +1334,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary
                         }
                         // MessageBox.Show is modal, so the restore further down runs only after
                         // the user dismisses the box.
-                        MessageBox.Show(errorMessage, "EZ-ZONE® CONFIGURATOR", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        Form.ActiveForm.ShowDialog(currentPage);
+                        MessageBox.Show(currentPage, errorMessage, "EZ-ZONE® CONFIGURATOR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     else if (currentPage.Name == "FoundDevices")
                     {
@@ -1347,8 +1346,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary
                         finishButtonEnabled = this.finishButton.Enabled;
                         helpButtonEnabled = this.helpButton.Enabled;
                         this.EnableDisableAllButtons(false);
-                        MessageBox.Show(errorMessage, "EZ-ZONE® CONFIGURATOR", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        Form.ActiveForm.ShowDialog(currentPage);
+                        MessageBox.Show(currentPage, errorMessage, "EZ-ZONE® CONFIGURATOR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     else if (currentPage.Name == "FinishOnLine")
                     {
@@ -1373,8 +1371,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary
                         {
                             finishOnLineErrMesWin = currentPage;
                         }
-                        MessageBox.Show(errorMessage, "EZ-ZONE® CONFIGURATOR", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        Form.ActiveForm.ShowDialog(finishOnLineErrMesWin);
+                        MessageBox.Show(finishOnLineErrMesWin, errorMessage, "EZ-ZONE® CONFIGURATOR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
 
                     // The restore mirrors the capture above: same pages and same scan condition.
