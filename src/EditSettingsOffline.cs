@@ -3731,7 +3731,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                     break;
                                                 case (byte)DataRepresentation.RepresentationList:
                                                     tmpWSReqResFrame.memberValue = new byte[3];
-                                                    ushort value10 = Convert.ToUInt16((object)sourceInstanceMemberValue.memberValue);
+                                                    ushort value10 = (ushort)((byte)sourceInstanceMemberValue.memberValue[0] * 256 + (byte)sourceInstanceMemberValue.memberValue[1]);
                                                     tmpWSReqResFrame.memberValue[0] = 2;
                                                     byte[] arr = new byte[2];
                                                     arr = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value10));
@@ -3974,10 +3974,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         /// </summary>
         public void FileContentsModifiedEvent()
         {            
-            // Inserts "{Modified}" just before the space in front of "for". Example: "a.cfg for M"
-            // has "for" at index 6, so the insert goes at 5, giving "a.cfg{Modified} for M".
-            int index = modelNumberLabel.Text.IndexOf("for");
-            modelNumberLabel.Text = modelNumberLabel.Text.Insert(index - 1, "{Modified}");
+            // Inserts "{Modified}" just before the last " for ". Example: "a.cfg for M" gives
+            // "a.cfg{Modified} for M", also when the file name itself holds "for".
+            int index = modelNumberLabel.Text.LastIndexOf(" for ");
+            modelNumberLabel.Text = modelNumberLabel.Text.Insert(index, "{Modified}");
             // The flag stays true until OnSetActive loads a file again; it records that the loaded
             // data has changed.
             isFileContentsModified = true;

@@ -161,8 +161,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         if (result == DialogResult.OK)
                         {
                             string fileName = saveFileDialog.FileName;
-                            Welcome.userSettings.filePathKeys.onlineFileSavePath = fileName;
                             ValidateExtension(ref fileName);
+                            Welcome.userSettings.filePathKeys.onlineFileSavePath = fileName;
                             if (FileLibrary.FileAPI.FileIsReadOnly(fileName) == false)
                             {
                                 progressBar = new OnlineConfigFileProgressBar(fileName, configFileInfo);

@@ -904,10 +904,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #region case 9
                                                         case (int)WatbusEnumerations.DataRepresentation.RepresentationString:
                                                             {
-                                                                // Count + 2 bytes: a length byte, the characters,
-                                                                // then a zero terminator; for example, "AB" becomes
-                                                                // [2, 'A', 'B', 0].
-                                                                p_Value[mc] = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 2)];
+                                                                // Count + 1 bytes: a length byte, then the stored
+                                                                // characters with their zero terminator; for example,
+                                                                // "AB" (stored as 'A', 'B', 0) becomes [3, 'A', 'B', 0].
+                                                                p_Value[mc] = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 1)];
 
                                                                 p_Value[mc][k] = (byte)deviceClassPGMMemberValAndAttribute.memberValue.Count;
 
@@ -917,8 +917,6 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                                     p_Value[mc][k] = val;
                                                                     k++;
                                                                 }
-
-                                                                p_Value[mc][k] = Convert.ToByte('\0');
                                                                 break;
                                                             }
                                                         #endregion
@@ -944,10 +942,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         #endregion
 
                                                         #region case 11
-                                                        // Byte members carry a null value array.
+                                                        // Byte members carry an empty value array.
                                                         case (int)WatbusEnumerations.DataRepresentation.RepresentationEvent:
                                                             {
-                                                                p_Value[mc] = null;
+                                                                p_Value[mc] = new byte[0];
                                                                 break;
                                                             }
                                                         #endregion
@@ -998,7 +996,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         case (int)WatbusEnumerations.DataRepresentation.RepresentationUnknown:
                                                         default:
                                                             {
-                                                                p_Value[mc] = null;
+                                                                p_Value[mc] = new byte[0];
                                                                 break;
                                                             }
                                                         #endregion
@@ -1136,7 +1134,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #region case 9
                                                 case (int)WatbusEnumerations.DataRepresentation.RepresentationString:
                                                     {
-                                                        p_Value[mc] = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 2)];
+                                                        p_Value[mc] = new byte[(deviceClassPGMMemberValAndAttribute.memberValue.Count + 1)];
 
                                                         p_Value[mc][j] = (byte)deviceClassPGMMemberValAndAttribute.memberValue.Count;
 
@@ -1146,8 +1144,6 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                             p_Value[mc][j] = val;
                                                             j++;
                                                         }
-
-                                                        p_Value[mc][j] = Convert.ToByte('\0');
 
                                                         break;
                                                     }
@@ -1173,7 +1169,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 #region case 11
                                                 case (int)WatbusEnumerations.DataRepresentation.RepresentationEvent:
                                                     {
-                                                        p_Value[mc] = null;
+                                                        p_Value[mc] = new byte[0];
                                                         break;
                                                     }
                                                 #endregion
@@ -1220,7 +1216,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 case (int)WatbusEnumerations.DataRepresentation.RepresentationUnknown:
                                                 default:
                                                     {
-                                                        p_Value[mc] = null;
+                                                        p_Value[mc] = new byte[0];
                                                         break;
                                                     }
                                                 #endregion
@@ -2973,6 +2969,17 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 // wizard buttons.
                 err = "Exception in UpdateUI Method of LoadingFile.cs due to: " + ex.Message;
                 ErrorLog.WriteLogLine(err);
+            }
+            finally
+            {
+                // Back (which aborts this thread) or an exception must not leave the download
+                // flags set, or the next scan's replies are taken for a download check.
+                lock (typeof(WatbusAPI))
+                {
+                    WatbusAPI.checkingDownload = false;
+                    WatbusAPI.showExceptionMessage = true;
+                    WatbusAPI.isDownLoadingStarted = false;
+                }
             }
         }
 

@@ -310,6 +310,9 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 					// wins, breaking both loops. Templates whose model numbers cannot be read are
 					// skipped without a message.
 					ArrayList propFiles = FileAPI.GetTemplateFiles();
+					// No template folder gives null; that is the same as no matching template.
+					if(propFiles == null)
+						propFiles = new ArrayList();
 					compatibilityResult = false;
 					string fileName = "";
 					string modelNo = "";
