@@ -3,6 +3,7 @@
  * it. RichTextBoxPrintCtrl converts the PrintPageEventArgs margin and page bounds from hundredths
  * of an inch to twips. It packs them with a character range into a native FORMATRANGE block and
  * asks the control, through SendMessage, to draw that range onto the printer's device context.
+ * Where the control draws nothing (under Mono), Print draws the plain text itself with DrawString.
  * RTFtable keeps a grid of Cell objects sized by its Rows and Columns properties, and both must be
  * nonzero before any cell exists or InsertTable writes anything. Every column takes its width from
  * the one static Column.xWidth, and InsertTable swaps a marker character typed at the selection
@@ -13,6 +14,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 
 
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
@@ -85,13 +87,16 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         /// Renders characters charFrom through charTo into the margin area of the page being
         /// printed and returns what EM_FORMATRANGE reports, the index of the first character that
         /// did not fit, so a PrintPage handler can pass it back as charFrom for the next page while
-        /// it is below the text length. If anything throws, the error is logged and 0 is returned.
+        /// it is below the text length. Where the control reports no progress (Mono answers
+        /// EM_FORMATRANGE with 0 and draws nothing) or the call fails, DrawPlainText draws the
+        /// text itself, so the page loop still ends. Errors are logged.
         /// </summary>
         public int Print(int charFrom, int charTo, PrintPageEventArgs e)
         {
-            // Stays zero when an exception is thrown before SendMessage, so the method then
-            // returns 0.
+            // Stays zero when an exception is thrown before SendMessage, so the plain drawing
+            // below takes over.
             IntPtr res = IntPtr.Zero;
+            IntPtr hdc = IntPtr.Zero;
             try
             {
                 //Calculate the area to render and print
@@ -112,7 +117,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                 // The HDC stays locked for native drawing until ReleaseHdc below; the Graphics
                 // object cannot be used for its own drawing in between.
-                IntPtr hdc = e.Graphics.GetHdc();
+                hdc = e.Graphics.GetHdc();
   
 			    FORMATRANGE fmtRange;
                 fmtRange.chrg.cpMax = charTo;				//Indicate character from to character to 
@@ -138,9 +143,6 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
 			    //Free the block of memory allocated
                 Marshal.FreeCoTaskMem(lparam);
-
-			    //Release the device context handle obtained by a previous call
-                e.Graphics.ReleaseHdc(hdc);
             }
             catch(Exception ex)
             {
@@ -148,9 +150,65 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 //Write the error in to the log file, if Exception occurs.
                 ErrorLog.WriteLogLine(strEx);
             }
+            finally
+            {
+                //Release the device context handle obtained by a previous call, so the Graphics
+                //can draw again
+                if (hdc != IntPtr.Zero)
+                    e.Graphics.ReleaseHdc(hdc);
+            }
 
             // ToInt32 keeps the character index that the message returned.
-            return res.ToInt32();
+            if (res.ToInt32() > charFrom)
+                return res.ToInt32();
+            return DrawPlainText(charFrom, charTo, e);
+        }
+
+        /// <summary>
+        /// Mono draws a printer's page in points (1/72 inch), while the bounds in PrintPageEventArgs
+        /// are in hundredths of an inch; this scales such a page once so that they match. Pages
+        /// without PageSettings (a Bitmap's Graphics in a test) and pages on Windows are left as
+        /// they are.
+        /// </summary>
+        public static void ScaleToHundredths(PrintPageEventArgs e)
+        {
+            if (Type.GetType("Mono.Runtime") != null && e.PageSettings != null && e.Graphics.Transform.IsIdentity)
+                e.Graphics.ScaleTransform(0.72f, 0.72f);
+        }
+
+        /// <summary>
+        /// Draws the plain text from charFrom with the box's font and colour into the margin area,
+        /// only the lines that fit whole, with a tab stop at every half of the margin width. Returns
+        /// the index of the first character not drawn, or charTo when nothing is left or not even
+        /// one line fits.
+        /// </summary>
+        private int DrawPlainText(int charFrom, int charTo, PrintPageEventArgs e)
+        {
+            try
+            {
+                string text = Text;
+                charTo = Math.Min(charTo, text.Length);
+                if (charFrom >= charTo)
+                    return charTo;
+                text = text.Substring(charFrom, charTo - charFrom);
+                StringFormat format = new StringFormat(StringFormatFlags.LineLimit);
+                format.SetTabStops(0, new float[] { e.MarginBounds.Width / 2f });
+                int charsFitted, linesFilled;
+                GraphicsState state = e.Graphics.Save();
+                ScaleToHundredths(e);
+                e.Graphics.MeasureString(text, Font, e.MarginBounds.Size, format, out charsFitted, out linesFilled);
+                // The text is cut to the lines that fit; with NoClip Mono draws all of them.
+                format.FormatFlags = StringFormatFlags.NoClip;
+                if (charsFitted > 0)
+                    e.Graphics.DrawString(text.Substring(0, charsFitted), Font, new SolidBrush(ForeColor), e.MarginBounds, format);
+                e.Graphics.Restore(state);
+                return charsFitted > 0 ? charFrom + charsFitted : charTo;
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.WriteLogLine("Exception in DrawPlainText Method of ExtendedRichTextBox.cs due to: " + ex.Message);
+                return charTo;
+            }
         }
     }
 
