@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace App.Tests
+{
+    /// <summary>
+    /// Does what the program's Main does before it opens the wizard, with the program's files
+    /// beside the tests: the bus callbacks, the bus library (the stand-in), and the settings.
+    /// </summary>
+    public static class Program
+    {
+        static bool started;
+
+        public static void Start()
+        {
+            if (started)
+                return;
+            started = true;
+            string dir = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+            string parent = Path.GetDirectoryName(dir);
+            FileAPI.appStartupPath = dir;
+            FileAPI.watbusTextXMLFile = Path.Combine(dir, "WatbusText.xml");
+            FileAPI.mappingXMLFile = Path.Combine(dir, "mapping.xml");
+            FileAPI.helpIDXMLFile = Path.Combine(dir, "HelpId.xml");
+            FileAPI.pathOfParentDirOfExeDir = parent;
+            FileAPI.rtfHelpFiles = Path.Combine(parent, "Help files");
+            FileAPI.applicationHelpFile = Path.Combine(FileAPI.rtfHelpFiles, "ezc_help.chm");
+
+            WatbusAPI.readRequestDel = new ReadRequestDel(WatbusAPI.ReadRequest);
+            WatbusAPI.gcHandleRequest = GCHandle.Alloc(WatbusAPI.readRequestDel);
+            WatbusAPI.recievedFrameDel = new RecievedFrameDel(WatbusAPI.RecievedFrame);
+            WatbusAPI.gcHandleReceived = GCHandle.Alloc(WatbusAPI.recievedFrameDel);
+            WatbusAPI.Initialize();
+
+            Welcome.userSettings = new UserSettings();
+            Assert.True(FileAPI.SetAdvancedCOMSettings());
+            Welcome.userSettings.copySettingsKeys.width = 378;
+            Welcome.userSettings.copySettingsKeys.height = 340;
+            Welcome.userSettings.editSettingsWindowKeys.width = 800;
+            Welcome.userSettings.editSettingsWindowKeys.height = 600;
+            Welcome.userSettings.editSettingsWindowKeys.parameterTreeWidth = -1;
+            Welcome.userSettings.editSettingsWindowKeys.helpPanelWidth = -1;
+            Welcome.userSettings.editSettingsWindowKeys.centerPanelWidth = -1;
+            Welcome.userSettings.advancedComSettingsKeys.comPortOption = true;
+            Welcome.userSettings.advancedComSettingsKeys.comPortName = "COM1";
+            Welcome.userSettings.advancedComSettingsKeys.scanRemoteUserInterfaces = true;
+            Welcome.userSettings.filePathKeys.onlineFileSavePath = Path.Combine(FileAPI.userSavedConfigFiles, "UserSettings1.wcf");
+            Assert.True(FileAPI.SetAdvancedCOMSettingsUserParameters());
+        }
+
+        /// <summary>
+        /// Runs the UI's message loop until the condition holds or the time is up.
+        /// </summary>
+        public static bool Pump(Func<bool> until, int seconds = 30)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!until())
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+    }
+}
