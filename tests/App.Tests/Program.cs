@@ -19,6 +19,26 @@ namespace App.Tests
     public static class Program
     {
         static bool started;
+        static StartUpWindow wizard;
+
+        /// <summary>
+        /// The one wizard window of the test run (the wizard's page table is static), shown and
+        /// with all its pages added. Tests start from the page they need with GoToPage.
+        /// </summary>
+        public static StartUpWindow Wizard
+        {
+            get
+            {
+                Start();
+                if (wizard == null)
+                {
+                    wizard = new StartUpWindow();
+                    wizard.Show();
+                    Assert.True(Pump(() => BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary.WizardForm.m_pages.Count == 10));
+                }
+                return wizard;
+            }
+        }
 
         public static void Start()
         {

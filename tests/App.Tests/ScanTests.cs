@@ -11,10 +11,9 @@ namespace App.Tests
         [Fact]
         public void WizardScansTheBusAndListsTheControllers()
         {
-            Program.Start();
-            StartUpWindow wizard = new StartUpWindow();
-            wizard.Show();
-            Assert.True(Program.Pump(() => WizardForm.m_pages.Count == 10));
+            StartUpWindow wizard = Program.Wizard;
+            wizard.GoToPage("Welcome");
+            ((RadioButton)wizard.Controls.Find("onlineRadioButton", true)[0]).Checked = true;
             wizard.nextButton.PerformClick();
             Assert.Equal("SelectPort", ((Control)WizardForm.m_pages.Cast<Control>().First(p => p.Visible)).Name);
             wizard.nextButton.PerformClick();
