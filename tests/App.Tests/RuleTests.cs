@@ -1,15 +1,60 @@
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using Xunit;
 
 namespace App.Tests
 {
+    /// <summary>
+    /// The rules the jobs rest on: reading a class reply, matching model numbers, range checks.
+    /// </summary>
     public class RuleTests
     {
         [Fact]
+        public void ClassReplyYieldsEachMemberInOrder()
+        {
+            // Class 1 instance 1: serial (string "12"), a U16 of 300, an enum of 30, then a float.
+            byte[] reply = { 0x02, 0x05, 1, 1, 4,
+                7, 9, 3, (byte)'1', (byte)'2', 0,
+                3, 3, 0x01, 0x2C,
+                5, 7, 1, 30,
+                6, 8, 0x3F, 0xC0, 0x00, 0x00 };
+            Parameter[] members = Parameter.ParseFrameOfBytes(reply);
+            Assert.Equal(4, members.Length);
+            Assert.Equal("12", members[Parameter.FindParameter(1, 1, 7, members)].getValueString());
+            Assert.Equal("300", members[Parameter.FindParameter(1, 1, 3, members)].getValueString());
+            Assert.Equal("30", members[Parameter.FindParameter(1, 1, 5, members)].getValueString());
+            Assert.Equal(1.5f, members[Parameter.FindParameter(1, 1, 6, members)].getValue());
+            Assert.Equal(-1, Parameter.FindParameter(1, 1, 9, members));
+        }
+
+        [Fact]
         public void ModelPatternMatchesWithWildcards()
         {
-            Assert.True(FileAPI.CheckCompatibility("AB3", "A*3"));
+            Assert.True(FileAPI.CheckCompatibility("TC20-A1B2-0000", "TC20-****-****"));
+            Assert.False(FileAPI.CheckCompatibility("TC21-A1B2-0000", "TC20-****-****"));
             Assert.False(FileAPI.CheckCompatibility("AB3", "AB3*X"));
+            Assert.False(FileAPI.CheckCompatibility("ABCD", "AB*"));
+        }
+
+        [Fact]
+        public void ModelMaskJudgesAFileAgainstTheDevice()
+        {
+            string mask = "!!!!-?!!!-****";
+            Assert.Equal(WatbusEnumerations.Compatiblity.FullCompatible, WatbusAPI.CheckCompatibility(mask, "TC20-A1B2-0000", "TC20-A1B2-0000"));
+            Assert.Equal(WatbusEnumerations.Compatiblity.Compatible, WatbusAPI.CheckCompatibility(mask, "TC20-B1B2-0000", "TC20-A1B2-0000"));
+            Assert.Equal(WatbusEnumerations.Compatiblity.NotCompatible, WatbusAPI.CheckCompatibility(mask, "TC20-A1B2-0000", "TC30-A1B2-0000"));
+            Assert.Equal(WatbusEnumerations.Compatiblity.DifferInLength, WatbusAPI.CheckCompatibility(mask, "TC20-A1B2-0000", "TC20-A1B2"));
+        }
+
+        [Fact]
+        public void RangeCheckRefusesValuesOutsideTheLimits()
+        {
+            Assert.True(Utilities.CompareMaxMinValue(0, 0x04, "999", "999", "-100"));
+            Assert.False(Utilities.CompareMaxMinValue(0, 0x04, "1000", "999", "-100"));
+            Assert.False(Utilities.CompareMaxMinValue(0, 0x01, "300", "100", "0"));
+            Assert.True(Utilities.CompareMaxMinValue(0, 0x05, "4000000000", "4294967295", "0"));
+            Assert.False(Utilities.CompareMaxMinValue(0, 0x08, "100.5", "100", "-100"));
         }
     }
 }
