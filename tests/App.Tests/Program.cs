@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -74,6 +77,10 @@ namespace App.Tests
             Welcome.userSettings.advancedComSettingsKeys.comPortName = "COM1";
             Welcome.userSettings.advancedComSettingsKeys.scanRemoteUserInterfaces = true;
             Welcome.userSettings.filePathKeys.onlineFileSavePath = Path.Combine(FileAPI.userSavedConfigFiles, "UserSettings1.wcf");
+            Welcome.userSettings.filePathKeys.offlineFileOpenPath = FileAPI.FindFirstFile();
+            Welcome.userSettings.filePathKeys.offlineFileSavePath = FileAPI.FindFirstFile();
+            Welcome.userSettings.downloadedZipTemplateFilePathKeys.zipTemplateFilePath = "";
+            Welcome.userSettings.downloadedZipTemplateFilePathKeys.zipTemplateFileModifiedDate = "";
             Assert.True(FileAPI.SetAdvancedCOMSettingsUserParameters());
         }
 
@@ -91,6 +98,36 @@ namespace App.Tests
                 Thread.Sleep(20);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Runs the action and closes each modal dialog (message box) it opens, returning the
+        /// dialogs' texts in order.
+        /// </summary>
+        public static List<string> ClosingDialogs(Action action)
+        {
+            List<string> texts = new List<string>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    texts.Add(message != null ? (string)message.GetValue(form) : form.Text);
+                    form.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+            }
+            return texts;
         }
     }
 }
