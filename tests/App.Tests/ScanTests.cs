@@ -6,8 +6,16 @@ using Xunit;
 
 namespace App.Tests
 {
+    /// <summary>
+    /// Scanning the bus on FoundDevices, with the stand-in's controllers at addresses 17 and 18.
+    /// </summary>
     public class ScanTests
     {
+        static bool ScanEnded()
+        {
+            return !FoundDevices.isSniffing && FoundDevices.devicesListView.Columns.Count > 0;
+        }
+
         [Fact]
         public void WizardScansTheBusAndListsTheControllers()
         {
@@ -15,13 +23,33 @@ namespace App.Tests
             wizard.GoToPage("Welcome");
             ((RadioButton)wizard.Controls.Find("onlineRadioButton", true)[0]).Checked = true;
             wizard.nextButton.PerformClick();
-            Assert.Equal("SelectPort", ((Control)WizardForm.m_pages.Cast<Control>().First(p => p.Visible)).Name);
+            Assert.Equal("SelectPort", WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name);
             wizard.nextButton.PerformClick();
             ListView devices = FoundDevices.devicesListView;
             Assert.True(Program.Pump(() => !FoundDevices.isSniffing && devices.Items.Count == 2, 60));
             Assert.Equal("Oven Zone 1", devices.Items[0].SubItems[2].Text);
             Assert.Equal("TC20-A1B2-0000", devices.Items[0].SubItems[3].Text);
             Assert.Equal("3", devices.Items[1].SubItems[1].Text);
+        }
+
+        [Fact]
+        public void ARangeWithoutControllersShowsTheTroubleshootingTextAndARescanFindsThemAgain()
+        {
+            StartUpWindow wizard = Program.Wizard;
+            wizard.GoToPage("FoundDevices");
+            Button repeat = (Button)wizard.Controls.Find("repeatScanButton", true)[0];
+            Assert.True(Program.Pump(ScanEnded, 60));
+            UserSettings saved = Welcome.userSettings;
+            Welcome.userSettings.advancedComSettingsKeys.startScanAddress = 30;
+            Welcome.userSettings.advancedComSettingsKeys.endScanAddress = 40;
+            Welcome.userSettings.advancedComSettingsKeys.scanRemoteUserInterfaces = false;
+            repeat.PerformClick();
+            Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Columns[0].Text == "No devices were found: " && wizard.backButton.Enabled, 60));
+            Assert.False(wizard.nextButton.Enabled);
+
+            Welcome.userSettings = saved;
+            repeat.PerformClick();
+            Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Items.Count == 2 && wizard.nextButton.Enabled, 60));
         }
     }
 }
