@@ -16,8 +16,10 @@ namespace App.Tests
             return !FoundDevices.isSniffing && FoundDevices.devicesListView.Columns.Count > 0;
         }
 
-        [Fact]
-        public void WizardScansTheBusAndListsTheControllers()
+        /// <summary>
+        /// Welcome (configure a controller) → SelectPort → FoundDevices, which starts a scan.
+        /// </summary>
+        public static StartUpWindow ScanFromWelcome()
         {
             StartUpWindow wizard = Program.Wizard;
             wizard.GoToPage("Welcome");
@@ -25,6 +27,13 @@ namespace App.Tests
             wizard.nextButton.PerformClick();
             Assert.Equal("SelectPort", WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name);
             wizard.nextButton.PerformClick();
+            return wizard;
+        }
+
+        [Fact]
+        public void WizardScansTheBusAndListsTheControllers()
+        {
+            ScanFromWelcome();
             ListView devices = FoundDevices.devicesListView;
             Assert.True(Program.Pump(() => !FoundDevices.isSniffing && devices.Items.Count == 2, 60));
             Assert.Equal("Oven Zone 1", devices.Items[0].SubItems[2].Text);
@@ -35,8 +44,7 @@ namespace App.Tests
         [Fact]
         public void ARangeWithoutControllersShowsTheTroubleshootingTextAndARescanFindsThemAgain()
         {
-            StartUpWindow wizard = Program.Wizard;
-            wizard.GoToPage("FoundDevices");
+            StartUpWindow wizard = ScanFromWelcome();
             Button repeat = (Button)wizard.Controls.Find("repeatScanButton", true)[0];
             Assert.True(Program.Pump(ScanEnded, 60));
             UserSettings saved = Welcome.userSettings;
