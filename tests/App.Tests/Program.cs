@@ -48,6 +48,15 @@ namespace App.Tests
             if (started)
                 return;
             started = true;
+            // test.runsettings gives the tests a home of their own for settings and saved files;
+            // each run starts it empty.
+            foreach (string entry in Directory.GetFileSystemEntries(Environment.GetEnvironmentVariable("HOME")))
+            {
+                if (Directory.Exists(entry))
+                    Directory.Delete(entry, true);
+                else
+                    File.Delete(entry);
+            }
             string dir = Path.GetDirectoryName(typeof(Program).Assembly.Location);
             string parent = Path.GetDirectoryName(dir);
             FileAPI.appStartupPath = dir;
@@ -64,6 +73,7 @@ namespace App.Tests
             WatbusAPI.gcHandleReceived = GCHandle.Alloc(WatbusAPI.recievedFrameDel);
             WatbusAPI.Initialize();
 
+            RegistryFunctions.CreateRegistryKey();
             Welcome.userSettings = new UserSettings();
             Assert.True(FileAPI.SetAdvancedCOMSettings());
             Welcome.userSettings.copySettingsKeys.width = 378;

@@ -13,7 +13,7 @@ namespace App.Tests
     {
         static bool ScanEnded()
         {
-            return !FoundDevices.isSniffing && FoundDevices.devicesListView.Columns.Count > 0;
+            return !FoundDevices.isSniffing && Program.Wizard.Controls.Find("repeatScanButton", true)[0].Enabled;
         }
 
         /// <summary>
