@@ -111,20 +111,30 @@ namespace App.Tests
         }
 
         /// <summary>
-        /// Runs the action and closes each modal dialog (message box) it opens, returning the
-        /// dialogs' texts in order.
+        /// Runs the action and answers the modal dialogs it opens: a file dialog gets the file
+        /// name and is accepted, a message box is closed. Returns the message boxes' texts in
+        /// order. Other dialogs (the program's progress dialogs) are left alone.
         /// </summary>
-        public static List<string> ClosingDialogs(Action action)
+        public static List<string> ClosingDialogs(Action action, string fileName = null)
         {
             List<string> texts = new List<string>();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                 {
+                    ComboBox name = Controls(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                    if (name != null && fileName != null && form.AcceptButton != null)
+                    {
+                        name.Text = fileName;
+                        form.AcceptButton.PerformClick();
+                        continue;
+                    }
                     FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    texts.Add(message != null ? (string)message.GetValue(form) : form.Text);
+                    if (message == null)
+                        continue;
+                    texts.Add((string)message.GetValue(form));
                     form.Close();
                 }
             };
@@ -138,6 +148,16 @@ namespace App.Tests
                 timer.Stop();
             }
             return texts;
+        }
+
+        static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Controls(child))
+                    yield return grandChild;
+            }
         }
     }
 }

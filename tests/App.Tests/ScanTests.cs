@@ -30,6 +30,21 @@ namespace App.Tests
             return wizard;
         }
 
+        /// <summary>
+        /// Scans, picks the controller at address 17 and waits for its menu tree on the edit page.
+        /// </summary>
+        public static StartUpWindow ConnectFirstController()
+        {
+            StartUpWindow wizard = ScanFromWelcome();
+            Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Items.Count == 2, 60));
+            FoundDevices.devicesListView.Items[0].Selected = true;
+            wizard.nextButton.PerformClick();
+            TreeView tree = (TreeView)wizard.Controls.Find("parameterMenuTreeView", true)[0];
+            Control parameters = wizard.Controls.Find("parametersPanel", true)[0];
+            Assert.True(Program.Pump(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count == 2 && parameters.Controls.Count > 0 && wizard.nextButton.Enabled, 60));
+            return wizard;
+        }
+
         [Fact]
         public void WizardScansTheBusAndListsTheControllers()
         {

@@ -1,0 +1,80 @@
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// Saving a connected controller's configuration to a .wcf file, and printing a saved file.
+    /// </summary>
+    public class FinishOnLineTests
+    {
+        [Fact]
+        public void SaveAndStartOverWritesTheControllersCurrentValuesToTheFile()
+        {
+            StartUpWindow wizard = ScanTests.ConnectFirstController();
+            Assert.True(WatbusAPI.WriteSingleMemberValue(TemperatureUnit(15), false));
+            wizard.GoToPage("FinishOnLine");
+            ((RadioButton)wizard.Controls.Find("saveStartRadioButton", true)[0]).Checked = true;
+            string file = Path.Combine(FileAPI.userSavedConfigFiles, "saved online");
+            Button finish = (Button)wizard.Controls.Find("finishButton", true)[0];
+            Assert.Equal("", string.Join("|", Program.ClosingDialogs(finish.PerformClick, file)));
+            Assert.Equal("Welcome", WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name);
+
+            ArrayList models = new ArrayList();
+            Assert.True(FileAPI.GetModelNumbers(file + ".wcf", ref models));
+            Assert.Equal("TC20-A1B2-0000", models[0]);
+            string text = new PrintConfiguration(file + ".wcf").Text;
+            Assert.Contains("Display Units\tCelsius", text);
+            Assert.Contains("Set Point\t75", text);
+            Assert.Contains("Analog Input 2", text);
+            Assert.True(WatbusAPI.WriteSingleMemberValue(TemperatureUnit(30), false));
+        }
+
+        /// <summary>
+        /// A write of the temperature unit (class 3, member 5, instance 1, an enum): 15 = Celsius.
+        /// </summary>
+        static FrameStructures.writeSingleRequestResponseFrame TemperatureUnit(byte unit)
+        {
+            FrameStructures.writeSingleRequestResponseFrame write = new FrameStructures.writeSingleRequestResponseFrame();
+            write.classID = 3;
+            write.memberID = 5;
+            write.instanceID = 1;
+            write.memberRepresentation = 7;
+            write.memberValue = new byte[] { 1, unit };
+            return write;
+        }
+
+        [Fact]
+        public void PrintingLaysOutEveryParameterOfASavedFile()
+        {
+            Program.Start();
+            string file = Path.Combine(FileAPI.appStartupPath, "../../../../../data/Saved/example.wcf");
+            PrintConfiguration job = new PrintConfiguration(file);
+            Assert.Contains("Set Point\t180", job.Text);
+            Assert.Contains("Sensor Type\tRTD", job.Text);
+            Assert.Contains("Device Name\tOven Zone 1", job.Text);
+            job.BeginPrint(null, null);
+            int pages = 0;
+            PrintPageEventArgs page;
+            do
+            {
+                Bitmap paper = new Bitmap(850, 300);
+                page = new PrintPageEventArgs(Graphics.FromImage(paper), new Rectangle(50, 50, 750, 200), new Rectangle(0, 0, 850, 300), null);
+                job.PrintPage(null, page);
+                pages++;
+            }
+            while (page.HasMorePages && pages < 10);
+            Assert.True(pages > 1);
+            Assert.Equal(job.Text.Length, job.PrintedTo);
+        }
+    }
+}
