@@ -336,7 +336,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         string err = "This file is not compatible with the selected device: " + WatbusAPI.selectedDevice + ".";
                         err += "\\par Please select a different device or a file that is compatible.";
                         errorMsg += "{\\rtf1\\cf0\\fs18 " + err + "\\par\\par";
-                        textToBeSavedInTextFile += err + '\n';
+                        textToBeSavedInTextFile += err.Replace("\\par ", "\n") + '\n';
 
                         errorMsg = DisplayDeviceDetailsInTextBox(errorMsg);
 
@@ -3519,6 +3519,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 // The footer uses the printer's default paper size and margins, not the page
                 // bounds in the event arguments.
+                RichTextBoxPrintCtrl.ScaleToHundredths(e);
                 Graphics g = e.Graphics;
 
                 int width, height, marginTop, marginBottom;

@@ -326,6 +326,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 				// IndexOf finds the first occurrence, so if the text already held this character
 				// earlier, the table would be placed there instead.
 				intPos = tempText.IndexOf("\\u128");
+				// Writers that escape the character as \'80 instead of \u128 (Mono) mark it that way.
+				if(intPos < 0) intPos = tempText.IndexOf("\\'80");
 				int txlength = tempText.Length;
 
                 //Writing the content before "\\u128"
