@@ -429,13 +429,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                 // Expanding the root before selecting it lets parameterMenuTreeView_BeforeSelect
                 // accept this programmatic selection. AfterSelect then runs at level 1 and fills
-                // the panel with the device name, temperature unit and firmware rows.
+                // the panel with the device name, temperature unit and firmware rows. This runs on
+                // the UI thread, so the rows are created there and the tree is not redrawn from
+                // this worker thread.
                 if (this.parameterMenuTreeView.Nodes.Count > 0)
                 {
-                    Wizard.EnableDisableAllButtons(true);
-                    this.parameterMenuTreeView.Enabled = true;
-                    this.parameterMenuTreeView.Nodes[0].Expand();
-                    this.parameterMenuTreeView.SelectedNode = this.parameterMenuTreeView.Nodes[0];
+                    this.Invoke(new InvokingAfterSelectDelegate(delegate
+                    {
+                        Wizard.EnableDisableAllButtons(true);
+                        this.parameterMenuTreeView.Enabled = true;
+                        this.parameterMenuTreeView.Nodes[0].Expand();
+                        this.parameterMenuTreeView.SelectedNode = this.parameterMenuTreeView.Nodes[0];
+                    }));
                 }
                 else
                 {
@@ -2966,7 +2971,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         string[] tag = (string[])((ComboBox)sender).Tag;
                         if (tag != null)
                         {
-                            ((ComboBox)sender).SelectedItem = tag[6].ToString();
+                            ((ComboBox)sender).SelectedIndex = ((ComboBox)sender).FindStringExact(tag[6].ToString());
                         }
                         break;
                 }
@@ -3338,9 +3343,9 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     Copy();
                     lock (this)
                     {
-                        // With progressRatioValue at 0, a counter of 100 puts the bar at its
-                        // maximum, which ends CheckProgressCounter's loop.
-                        copyProgressCounter = 100;
+                        // The counter tops progressRatioValue up to 100, which puts the bar at
+                        // its maximum and ends CheckProgressCounter's loop.
+                        copyProgressCounter = 100 - progressRatioValue;
                     }
                     UpdateParametersPanel();
                 }

@@ -67,7 +67,7 @@ namespace App.Tests
             Welcome.userSettings.advancedComSettingsKeys.endScanAddress = 40;
             Welcome.userSettings.advancedComSettingsKeys.scanRemoteUserInterfaces = false;
             repeat.PerformClick();
-            Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Columns[0].Text == "No devices were found: " && wizard.backButton.Enabled, 60));
+            Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Columns.Count == 1 && FoundDevices.devicesListView.Columns[0].Text == "No devices were found: " && wizard.backButton.Enabled, 60));
             Assert.False(wizard.nextButton.Enabled);
 
             Welcome.userSettings = saved;
