@@ -50,7 +50,7 @@ namespace App.Tests
             Assert.True(Program.Pump(() => !FoundDevices.isSniffing && FoundDevices.devicesListView.Items.Count == 2 && w.nextButton.Enabled, 60));
             FoundDevices.devicesListView.Items[1].Selected = true;
 
-            Assert.Equal("", string.Join("|", Program.ClosingDialogs(w.nextButton.PerformClick, file)));
+            Assert.Equal("", string.Join("|", Program.Answer(w.nextButton.PerformClick, file)));
             Control page = WizardForm.m_pages.Cast<Control>().First(p => p.Visible);
             Assert.Equal("LoadingFile", page.Name);
             Assert.True(Program.Pump(() => w.nextButton.Enabled, 60));

@@ -24,9 +24,9 @@ namespace App.Tests
             Assert.True(WatbusAPI.WriteSingleMemberValue(TemperatureUnit(15), false));
             wizard.GoToPage("FinishOnLine");
             ((RadioButton)wizard.Controls.Find("saveStartRadioButton", true)[0]).Checked = true;
-            string file = Path.Combine(FileAPI.userSavedConfigFiles, "saved online");
+            string file = Path.Combine(FileAPI.userSavedConfigFiles.Replace('\\', '/'), "saved online");
             Button finish = (Button)wizard.Controls.Find("finishButton", true)[0];
-            Assert.Equal("", string.Join("|", Program.ClosingDialogs(finish.PerformClick, file)));
+            Assert.Equal("", string.Join("|", Program.Answer(finish.PerformClick, file)));
             Assert.Equal("Welcome", WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name);
 
             ArrayList models = new ArrayList();

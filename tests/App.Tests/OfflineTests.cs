@@ -79,7 +79,7 @@ namespace App.Tests
         static TreeNode Open(string file)
         {
             StartUpWindow wizard = SelectDeviceType("openEditRadioButton");
-            Assert.Empty(Answer(wizard.nextButton.PerformClick, file));
+            Assert.Empty(Program.Answer(wizard.nextButton.PerformClick, file));
             return Root();
         }
 
@@ -90,77 +90,6 @@ namespace App.Tests
         {
             box.Text = text;
             typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-        }
-
-        static IEnumerable<Control> All(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-        }
-
-        /// <summary>
-        /// Runs the action and answers the dialog on top: a file dialog gets the file name, the
-        /// overwrite question is accepted, other message boxes are closed and their texts
-        /// returned, the Copy Settings dialog gets each choice in turn and its Copy button. The
-        /// answer is posted, so a dialog it opens is answered too (a timer does not tick again
-        /// while its handler runs).
-        /// </summary>
-        static List<string> Answer(Action action, string fileName = null, params Action<CopySettings>[] copies)
-        {
-            List<string> texts = new List<string>();
-            int copy = 0;
-            Timer timer = new Timer();
-            timer.Interval = 100;
-            timer.Tick += delegate
-            {
-                List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
-                Form form = open.FirstOrDefault(f => MessageField(f) != null) ?? open.LastOrDefault(f => f.Modal);
-                ComboBox name = form == null ? null : All(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                Action answer = null;
-                if (form != null && MessageField(form) != null)
-                {
-                    string text = (string)MessageField(form).GetValue(form);
-                    if (text.Contains("already exists"))
-                        answer = All(form).OfType<Button>().First(b => b.Text == "OK").PerformClick;
-                    else
-                    {
-                        texts.Add(text);
-                        answer = form.Close;
-                    }
-                }
-                else if (form is CopySettings && copy < copies.Length)
-                {
-                    copies[copy++]((CopySettings)form);
-                    answer = ((Button)form.Controls.Find("copyButton", true)[0]).PerformClick;
-                }
-                else if (name != null && fileName != null && form.AcceptButton != null)
-                {
-                    name.Text = fileName;
-                    answer = form.AcceptButton.PerformClick;
-                }
-                if (answer == null)
-                    return;
-                timer.Stop();
-                form.BeginInvoke((MethodInvoker)delegate
-                {
-                    timer.Start();
-                    answer();
-                });
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Stop();
-            }
-            return texts;
-        }
-
-        static FieldInfo MessageField(Form form)
-        {
-            return form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
         }
 
         static Action<CopySettings> CopyTo(int target)
@@ -179,10 +108,10 @@ namespace App.Tests
             File.WriteAllText(noModel, File.ReadAllText(Example).Replace("<model-number>TC20-A1B2-0000</model-number>", ""));
             StartUpWindow wizard = SelectDeviceType("openEditRadioButton");
             Assert.Equal(new[] { "The file no model.wcf is corrupt and cannot be used. Choose or create another file." },
-                Answer(wizard.nextButton.PerformClick, noModel));
+                Program.Answer(wizard.nextButton.PerformClick, noModel));
             Assert.Equal("SelectDeviceType", CurrentPage());
 
-            Assert.Empty(Answer(wizard.nextButton.PerformClick, Example));
+            Assert.Empty(Program.Answer(wizard.nextButton.PerformClick, Example));
             TreeNode root = Root();
             Assert.Equal("example.wcf for TC20-A1B2-0000", Header);
             Assert.Equal("Oven Zone 1", root.Text);
@@ -204,11 +133,11 @@ namespace App.Tests
             {
                 model.Text = unknown;
                 Assert.Equal(new[] { "No Matching Template:\r\n\r\nThe model number you have entered is not supported. Check the model number and reenter it or contact your vendor." },
-                    Answer(wizard.nextButton.PerformClick));
+                    Program.Answer(wizard.nextButton.PerformClick));
                 Assert.Equal("SelectDeviceType", CurrentPage());
             }
             model.Text = "TC20-A1B2-0000";
-            Assert.Empty(Answer(wizard.nextButton.PerformClick));
+            Assert.Empty(Program.Answer(wizard.nextButton.PerformClick));
             TreeNode root = Root();
             Assert.Equal("configuration1.wcf for TC20-A1B2-0000", Header);
             Assert.Equal("New Controller", root.Text);
@@ -222,7 +151,7 @@ namespace App.Tests
             Tree.SelectedNode = input.Nodes[0];
             Validate(Row("Filter Time#Txt|3"), "10");
             Assert.Equal("example.wcf{Modified} for TC20-A1B2-0000", Header);
-            Assert.Equal(new[] { "Enter a value between 0 and 65535 ." }, Answer(() => Validate(Row("Filter Time#Txt|3"), "70000")));
+            Assert.Equal(new[] { "Enter a value between 0 and 65535 ." }, Program.Answer(() => Validate(Row("Filter Time#Txt|3"), "70000")));
             Assert.Equal("10", Row("Filter Time#Txt|3").Text);
             ComboBox sensor = (ComboBox)Row("Sensor Type#Cmb|1");
             sensor.SelectedItem = sensor.Items.Cast<EditSettingsOffLine.enumItems>().Single(i => i.Text == "Off");
@@ -232,7 +161,7 @@ namespace App.Tests
 
             Button copy = Find<Button>("EditSettingsOffLine", "copySettingsButton");
             Assert.Equal(new[] { "An item cannot be copied over itself. Select one item in the From list and one or more other items in the To list.", "Copy successful." },
-                Answer(copy.PerformClick, null, CopyTo(0), CopyTo(1)));
+                Program.Answer(copy.PerformClick, null, CopyTo(0), CopyTo(1)));
             Assert.Equal("Off", Row("Sensor Type#Cmb|1").Text);
             // The progress bar's thread ends with the copy.
             EditSettingsOffLine page = WizardForm.m_pages.OfType<EditSettingsOffLine>().Single();
@@ -247,7 +176,7 @@ namespace App.Tests
         {
             StartUpWindow wizard = SelectDeviceType("newFileRadioButton");
             Find<TextBox>("SelectDeviceType", "modelNumberTextBox").Text = "TC20-A1B2-0000";
-            Assert.Empty(Answer(wizard.nextButton.PerformClick));
+            Assert.Empty(Program.Answer(wizard.nextButton.PerformClick));
             Tree.SelectedNode = Root().Nodes[1].Nodes[0].Nodes[0];
             Validate(Row("Set Point#Txt|1"), "250");
             Button finish = (Button)wizard.Controls.Find("finishButton", true)[0];
@@ -259,13 +188,13 @@ namespace App.Tests
             string readOnly = Path.Combine(Folder, "read only.wcf");
             File.WriteAllText(readOnly, "");
             File.SetAttributes(readOnly, FileAttributes.ReadOnly);
-            Assert.Equal(new[] { "Error Notification: \r\n\r\nError in Writing to Configuration File, Access Denied" }, Answer(finish.PerformClick, readOnly));
+            Assert.Equal(new[] { "Error Notification: \r\n\r\nError in Writing to Configuration File, Access Denied" }, Program.Answer(finish.PerformClick, readOnly));
             Assert.Equal("FinishOffLine", CurrentPage());
             File.SetAttributes(readOnly, FileAttributes.Normal);
 
             string saved = Path.Combine(Folder, "new oven");
             File.Delete(saved + ".wcf");
-            Assert.Empty(Answer(finish.PerformClick, saved));
+            Assert.Empty(Program.Answer(finish.PerformClick, saved));
             Assert.Equal("Welcome", CurrentPage());
 
             Tree.SelectedNode = Open(saved + ".wcf").Nodes[1].Nodes[0].Nodes[0];

@@ -110,33 +110,59 @@ namespace App.Tests
             return true;
         }
 
+        static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
         /// <summary>
-        /// Runs the action and answers the modal dialogs it opens: a file dialog gets the file
-        /// name and is accepted, a message box is closed. Returns the message boxes' texts in
-        /// order. Other dialogs (the program's progress dialogs) are left alone.
+        /// Runs the action and answers the dialog on top: a file dialog gets the file name, the
+        /// overwrite question is accepted, other message boxes are closed and their texts
+        /// returned, the Copy Settings dialog gets each choice in turn and its Copy button. The
+        /// answer is posted, so a dialog it opens is answered too (a timer does not tick again
+        /// while its handler runs).
         /// </summary>
-        public static List<string> ClosingDialogs(Action action, string fileName = null)
+        public static List<string> Answer(Action action, string fileName = null, params Action<CopySettings>[] copies)
         {
             List<string> texts = new List<string>();
+            int copy = 0;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                Form form = open.FirstOrDefault(f => MessageField(f) != null) ?? open.LastOrDefault(f => f.Modal);
+                ComboBox name = form == null ? null : All(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                Action answer = null;
+                if (form != null && MessageField(form) != null)
                 {
-                    ComboBox name = Controls(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                    if (name != null && fileName != null && form.AcceptButton != null)
+                    string text = (string)MessageField(form).GetValue(form);
+                    if (text.Contains("already exists"))
+                        answer = All(form).OfType<Button>().First(b => b.Text == "OK").PerformClick;
+                    else
                     {
-                        name.Text = fileName;
-                        form.AcceptButton.PerformClick();
-                        continue;
+                        texts.Add(text);
+                        answer = form.Close;
                     }
-                    FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    if (message == null)
-                        continue;
-                    texts.Add((string)message.GetValue(form));
-                    form.Close();
                 }
+                else if (form is CopySettings && copy < copies.Length)
+                {
+                    copies[copy++]((CopySettings)form);
+                    answer = ((Button)form.Controls.Find("copyButton", true)[0]).PerformClick;
+                }
+                else if (name != null && fileName != null && form.AcceptButton != null)
+                {
+                    name.Text = fileName;
+                    answer = form.AcceptButton.PerformClick;
+                }
+                if (answer == null)
+                    return;
+                timer.Stop();
+                form.BeginInvoke((MethodInvoker)delegate
+                {
+                    timer.Start();
+                    answer();
+                });
             };
             timer.Start();
             try
@@ -150,14 +176,9 @@ namespace App.Tests
             return texts;
         }
 
-        static IEnumerable<Control> Controls(Control parent)
+        static FieldInfo MessageField(Form form)
         {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Controls(child))
-                    yield return grandChild;
-            }
+            return form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
         }
     }
 }

@@ -88,19 +88,19 @@ namespace App.Tests
 
             startBox.Text = "0";
             endBox.Text = "300";
-            string error = Program.ClosingDialogs(ok.PerformClick).Single();
+            string error = Program.Answer(ok.PerformClick).Single();
             Assert.Contains("Start Scan Address must be a whole number and must fall in 1 to 239 range.", error);
             Assert.Contains("End Scan Address must be a whole number and must fall in 1 to 239 range.", error);
 
             startBox.Text = "5";
             endBox.Text = "3";
-            error = Program.ClosingDialogs(ok.PerformClick).Single();
+            error = Program.Answer(ok.PerformClick).Single();
             Assert.Contains("Start Scan Address must be less then or equal to End Scan Address.", error);
             Assert.Equal(start, Welcome.userSettings.advancedComSettingsKeys.startScanAddress);
 
             startBox.Text = "2";
             endBox.Text = "17";
-            Assert.Empty(Program.ClosingDialogs(ok.PerformClick));
+            Assert.Empty(Program.Answer(ok.PerformClick));
             Assert.Equal(17, Welcome.userSettings.advancedComSettingsKeys.startScanAddress);
             Assert.Equal(32, Welcome.userSettings.advancedComSettingsKeys.endScanAddress);
             Welcome.userSettings.advancedComSettingsKeys.startScanAddress = start;
