@@ -143,24 +143,29 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 }
 
 				// Setting SelectedNode to the root raises the tree's AfterSelect event, so the
-				// device-level parameters are shown once discovery ends.
-				if (parameterMenuTreeView.Nodes.Count > 0)
+				// device-level parameters are shown once discovery ends. The block runs through Invoke
+				// on the controls' thread, so that AfterSelect creates the device rows there and the
+				// tree is expanded and painted from there.
+				this.Invoke(new InvokingAfterSelectDelegate(delegate
 				{
-					scanDevicesProgressBar.Visible = false;
-					rangeLabel.Visible = true;
-					label1.Visible = true;
-					Wizard.EnableDisableAllButtons(true);
-					parameterMenuTreeView.Enabled = true;
-					parameterMenuTreeView.Nodes[0].Expand();
-					parameterMenuTreeView.SelectedNode = parameterMenuTreeView.Nodes[0];
-				}
-				else
-				{
-					// If no node was added, only Back, Cancel and Help are offered, because there
-					// is nothing to edit.
-					Wizard.SetWizardButtons(WizardButton.Back);
-					Wizard.EnableDisableCancelHelpButtons(true);
-				}
+					if (parameterMenuTreeView.Nodes.Count > 0)
+					{
+						scanDevicesProgressBar.Visible = false;
+						rangeLabel.Visible = true;
+						label1.Visible = true;
+						Wizard.EnableDisableAllButtons(true);
+						parameterMenuTreeView.Enabled = true;
+						parameterMenuTreeView.Nodes[0].Expand();
+						parameterMenuTreeView.SelectedNode = parameterMenuTreeView.Nodes[0];
+					}
+					else
+					{
+						// If no node was added, only Back, Cancel and Help are offered, because there
+						// is nothing to edit.
+						Wizard.SetWizardButtons(WizardButton.Back);
+						Wizard.EnableDisableCancelHelpButtons(true);
+					}
+				}));
 			}
 			catch (Exception e)
 			{

@@ -275,6 +275,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 lock (WatbusAPI.uiRequestQueue.SyncRoot)
                 {
                     WatbusAPI.uiRequestQueue.Clear();
+                    // A refresh request cleared here is never answered, so the refresh waiting
+                    // for it is released, as TerminateThreads does.
+                    lock (typeof(WatbusAPI))
+                    {
+                        WatbusAPI.isDiscoveryOnUpdateTimerDone = true;
+                    }
                 }
 
                 // Clearing autoEvent and timerDelegate is what lets a later StartTimer pass its

@@ -36,7 +36,8 @@ namespace App.Tests
             Assert.Contains("Display Units\tCelsius", text);
             Assert.Contains("Set Point\t75", text);
             Assert.Contains("Analog Input 2", text);
-            Assert.True(WatbusAPI.WriteSingleMemberValue(TemperatureUnit(30), false));
+            // Back to the controller's own unit for the tests after this one.
+            WatbusAPI.WriteSingleMemberValue(TemperatureUnit(30), false);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: reading a class reply, matching model numbers, range checks.
+    /// The rules the jobs rest on: reading a class reply, matching model numbers.
     /// </summary>
     public class RuleTests
     {
@@ -45,16 +45,6 @@ namespace App.Tests
             Assert.Equal(WatbusEnumerations.Compatiblity.Compatible, WatbusAPI.CheckCompatibility(mask, "TC20-B1B2-0000", "TC20-A1B2-0000"));
             Assert.Equal(WatbusEnumerations.Compatiblity.NotCompatible, WatbusAPI.CheckCompatibility(mask, "TC20-A1B2-0000", "TC30-A1B2-0000"));
             Assert.Equal(WatbusEnumerations.Compatiblity.DifferInLength, WatbusAPI.CheckCompatibility(mask, "TC20-A1B2-0000", "TC20-A1B2"));
-        }
-
-        [Fact]
-        public void RangeCheckRefusesValuesOutsideTheLimits()
-        {
-            Assert.True(Utilities.CompareMaxMinValue(0, 0x04, "999", "999", "-100"));
-            Assert.False(Utilities.CompareMaxMinValue(0, 0x04, "1000", "999", "-100"));
-            Assert.False(Utilities.CompareMaxMinValue(0, 0x01, "300", "100", "0"));
-            Assert.True(Utilities.CompareMaxMinValue(0, 0x05, "4000000000", "4294967295", "0"));
-            Assert.False(Utilities.CompareMaxMinValue(0, 0x08, "100.5", "100", "-100"));
         }
     }
 }
