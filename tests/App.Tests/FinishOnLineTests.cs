@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary;
-using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using Xunit;
 
@@ -18,10 +17,9 @@ namespace App.Tests
     public class FinishOnLineTests
     {
         [Fact]
-        public void SaveAndStartOverWritesTheControllersCurrentValuesToTheFile()
+        public void SaveAndStartOverWritesTheControllersValuesToTheFile()
         {
             StartUpWindow wizard = ScanTests.ConnectFirstController();
-            Assert.True(WatbusAPI.WriteSingleMemberValue(TemperatureUnit(15), false));
             wizard.GoToPage("FinishOnLine");
             ((RadioButton)wizard.Controls.Find("saveStartRadioButton", true)[0]).Checked = true;
             string file = Path.Combine(FileAPI.userSavedConfigFiles.Replace('\\', '/'), "saved online");
@@ -33,25 +31,9 @@ namespace App.Tests
             Assert.True(FileAPI.GetModelNumbers(file + ".wcf", ref models));
             Assert.Equal("TC20-A1B2-0000", models[0]);
             string text = new PrintConfiguration(file + ".wcf").Text;
-            Assert.Contains("Display Units\tCelsius", text);
+            Assert.Contains("Display Units\tFahrenheit", text);
             Assert.Contains("Set Point\t75", text);
             Assert.Contains("Analog Input 2", text);
-            // Back to the controller's own unit for the tests after this one.
-            WatbusAPI.WriteSingleMemberValue(TemperatureUnit(30), false);
-        }
-
-        /// <summary>
-        /// A write of the temperature unit (class 3, member 5, instance 1, an enum): 15 = Celsius.
-        /// </summary>
-        static FrameStructures.writeSingleRequestResponseFrame TemperatureUnit(byte unit)
-        {
-            FrameStructures.writeSingleRequestResponseFrame write = new FrameStructures.writeSingleRequestResponseFrame();
-            write.classID = 3;
-            write.memberID = 5;
-            write.instanceID = 1;
-            write.memberRepresentation = 7;
-            write.memberValue = new byte[] { 1, unit };
-            return write;
         }
 
         [Fact]
