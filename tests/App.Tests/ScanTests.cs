@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR;
+using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary;
 using BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary;
 using Xunit;
 
@@ -73,6 +74,18 @@ namespace App.Tests
             Welcome.userSettings = saved;
             repeat.PerformClick();
             Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Items.Count == 2 && wizard.nextButton.Enabled, 60));
+        }
+
+        [Fact]
+        public void AnExceptionReplyMarksTheMemberTheControllerLacks()
+        {
+            ScanFromWelcome();
+            Assert.True(Program.Pump(() => ScanEnded() && FoundDevices.devicesListView.Items.Count == 2, 60));
+            Assert.False(WatbusAPI.IsFailedElement(4, 99, 1));
+            WatbusRequestAPI.WatBusReadSingleReq(17, 2, 4, 99, 1, false);
+            WatbusAPI.WaitForResponse();
+            Assert.True(Program.Pump(() => WatbusAPI.IsFailedElement(4, 99, 1), 10));
+            Assert.False(WatbusAPI.IsFailedElement(4, 3, 1));
         }
     }
 }
