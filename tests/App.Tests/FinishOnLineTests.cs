@@ -25,7 +25,7 @@ namespace App.Tests
             string file = Path.Combine(FileAPI.userSavedConfigFiles.Replace('\\', '/'), "saved online");
             Button finish = (Button)wizard.Controls.Find("finishButton", true)[0];
             Assert.Equal("", string.Join("|", Program.Answer(finish.PerformClick, file)));
-            Assert.Equal("Welcome", WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name);
+            Assert.Equal("Welcome", Program.CurrentPage());
 
             ArrayList models = new ArrayList();
             Assert.True(FileAPI.GetModelNumbers(file + ".wcf", ref models));

@@ -27,11 +27,6 @@ namespace App.Tests
             get { return Path.GetFullPath(Path.Combine(FileAPI.appStartupPath, "../../../../../data/Saved/example.wcf")); }
         }
 
-        static string CurrentPage()
-        {
-            return WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name;
-        }
-
         static T Find<T>(string page, string name) where T : Control
         {
             return (T)WizardForm.m_pages.Cast<Control>().Single(p => p.Name == page).Controls.Find(name, true)[0];
@@ -61,7 +56,7 @@ namespace App.Tests
             wizard.GoToPage("Welcome");
             Find<RadioButton>("Welcome", "offlineRadioButton").Checked = true;
             wizard.nextButton.PerformClick();
-            Assert.Equal("SelectDeviceType", CurrentPage());
+            Assert.Equal("SelectDeviceType", Program.CurrentPage());
             Find<RadioButton>("SelectDeviceType", choice).Checked = true;
             return wizard;
         }
@@ -71,7 +66,7 @@ namespace App.Tests
         /// </summary>
         static TreeNode Root()
         {
-            Assert.Equal("EditSettingsOffLine", CurrentPage());
+            Assert.Equal("EditSettingsOffLine", Program.CurrentPage());
             Assert.True(Program.Pump(() => Row("deviceName#Txt|1") != null && Tree.Enabled));
             return Tree.Nodes[0];
         }
@@ -109,7 +104,7 @@ namespace App.Tests
             StartUpWindow wizard = SelectDeviceType("openEditRadioButton");
             Assert.Equal(new[] { "The file no model.wcf is corrupt and cannot be used. Choose or create another file." },
                 Program.Answer(wizard.nextButton.PerformClick, noModel));
-            Assert.Equal("SelectDeviceType", CurrentPage());
+            Assert.Equal("SelectDeviceType", Program.CurrentPage());
 
             Assert.Empty(Program.Answer(wizard.nextButton.PerformClick, Example));
             TreeNode root = Root();
@@ -134,7 +129,7 @@ namespace App.Tests
                 model.Text = unknown;
                 Assert.Equal(new[] { "No Matching Template:\r\n\r\nThe model number you have entered is not supported. Check the model number and reenter it or contact your vendor." },
                     Program.Answer(wizard.nextButton.PerformClick));
-                Assert.Equal("SelectDeviceType", CurrentPage());
+                Assert.Equal("SelectDeviceType", Program.CurrentPage());
             }
             model.Text = "TC20-A1B2-0000";
             Assert.Empty(Program.Answer(wizard.nextButton.PerformClick));
@@ -181,7 +176,7 @@ namespace App.Tests
             Validate(Row("Set Point#Txt|1"), "250");
             Button finish = (Button)wizard.Controls.Find("finishButton", true)[0];
             finish.PerformClick();
-            Assert.Equal("FinishOffLine", CurrentPage());
+            Assert.Equal("FinishOffLine", Program.CurrentPage());
             Find<RadioButton>("FinishOffLine", "saveStartRadioButton").Checked = true;
             Find<CheckBox>("FinishOffLine", "OfflinePrintConfigBox").Checked = false;
 
@@ -189,13 +184,13 @@ namespace App.Tests
             File.WriteAllText(readOnly, "");
             File.SetAttributes(readOnly, FileAttributes.ReadOnly);
             Assert.Equal(new[] { "Error Notification: \r\n\r\nError in Writing to Configuration File, Access Denied" }, Program.Answer(finish.PerformClick, readOnly));
-            Assert.Equal("FinishOffLine", CurrentPage());
+            Assert.Equal("FinishOffLine", Program.CurrentPage());
             File.SetAttributes(readOnly, FileAttributes.Normal);
 
             string saved = Path.Combine(Folder, "new oven");
             File.Delete(saved + ".wcf");
             Assert.Empty(Program.Answer(finish.PerformClick, saved));
-            Assert.Equal("Welcome", CurrentPage());
+            Assert.Equal("Welcome", Program.CurrentPage());
 
             Tree.SelectedNode = Open(saved + ".wcf").Nodes[1].Nodes[0].Nodes[0];
             Assert.Equal("new oven.wcf for TC20-A1B2-0000", Header);

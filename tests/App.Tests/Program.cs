@@ -95,6 +95,14 @@ namespace App.Tests
         }
 
         /// <summary>
+        /// The name of the wizard page that is shown.
+        /// </summary>
+        public static string CurrentPage()
+        {
+            return BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary.WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name;
+        }
+
+        /// <summary>
         /// Runs the UI's message loop until the condition holds or the time is up.
         /// </summary>
         public static bool Pump(Func<bool> until, int seconds = 30)

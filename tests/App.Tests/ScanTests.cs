@@ -26,7 +26,7 @@ namespace App.Tests
             wizard.GoToPage("Welcome");
             ((RadioButton)wizard.Controls.Find("onlineRadioButton", true)[0]).Checked = true;
             wizard.nextButton.PerformClick();
-            Assert.Equal("SelectPort", WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name);
+            Assert.Equal("SelectPort", Program.CurrentPage());
             wizard.nextButton.PerformClick();
             return wizard;
         }

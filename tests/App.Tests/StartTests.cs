@@ -13,11 +13,6 @@ namespace App.Tests
     /// </summary>
     public class StartTests
     {
-        static string CurrentPage()
-        {
-            return WizardForm.m_pages.Cast<Control>().Single(p => p.Visible).Name;
-        }
-
         static void Choose(StartUpWindow wizard, string radioButton)
         {
             ((RadioButton)wizard.Controls.Find(radioButton, true)[0]).Checked = true;
@@ -28,22 +23,22 @@ namespace App.Tests
         {
             StartUpWindow wizard = Program.Wizard;
             wizard.GoToPage("Welcome");
-            Assert.Equal("Welcome", CurrentPage());
+            Assert.Equal("Welcome", Program.CurrentPage());
             Assert.False(wizard.backButton.Enabled);
             Choose(wizard, "offlineRadioButton");
             wizard.nextButton.PerformClick();
-            Assert.Equal("SelectDeviceType", CurrentPage());
+            Assert.Equal("SelectDeviceType", Program.CurrentPage());
             Assert.Equal(1, Welcome.optionSelected);
             wizard.backButton.PerformClick();
-            Assert.Equal("Welcome", CurrentPage());
+            Assert.Equal("Welcome", Program.CurrentPage());
             Choose(wizard, "loadFileRadioButton");
             wizard.nextButton.PerformClick();
-            Assert.Equal("SelectPort", CurrentPage());
+            Assert.Equal("SelectPort", Program.CurrentPage());
             Assert.True(Welcome.optionChanged);
             ComboBox ports = (ComboBox)wizard.Controls.Find("comportCombobox", true)[0];
             Assert.Equal("COM1", ports.Text);
             wizard.backButton.PerformClick();
-            Assert.Equal("Welcome", CurrentPage());
+            Assert.Equal("Welcome", Program.CurrentPage());
         }
 
         [Fact]
