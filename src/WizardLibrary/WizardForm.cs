@@ -1235,8 +1235,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary
                     //Otherwise restore them.
                     if (CommunicationsFailureDialog.isExit)
                     {
-                        // The exit choice ends the whole application through Terminate.
+                        // The exit choice ends the whole application through Terminate. Its
+                        // Application.Exit runs on this thread, which cannot end the form's
+                        // message loop while the form's thread waits for a reply that will not
+                        // come, so the process is ended here.
                         this.Terminate();
+                        Environment.Exit(0);
                     }
                     else
                     {
