@@ -2874,9 +2874,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     }
 
                     // The box and the plain-text copy are cleared before the results header is
-                    // written to both.
-                    alertsTextbox.Text = "";
-                    alertsTextbox.Rtf = "";
+                    // written to both. Like PopulateAlertsTextbox, every change to the page's
+                    // controls from here on runs on the page's thread through Invoke.
+                    this.Invoke(new UpdatePageControlsDelegate(delegate
+                    {
+                        alertsTextbox.Text = "";
+                        alertsTextbox.Rtf = "";
+                    }));
                     textToBeSavedInTextFile = "";
 
                     // The RTF results header; DisplayDeviceDetailsInTextBox or
@@ -2920,7 +2924,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                 textToBeSavedInTextFile += "All parameters were successfully downloaded." + '\n';
                             }
                             rtf = DisplayDeviceDetailsInTextBox(rtf + "{\\par}{\\par}");
-                            alertsTextbox.Rtf = rtf;
+                            this.Invoke(new UpdatePageControlsDelegate(delegate
+                            {
+                                alertsTextbox.Rtf = rtf;
+                            }));
                         }
                     }
                     else
@@ -2928,7 +2935,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         // After a communication failure, only the device details and the failure
                         // line are shown, not the rejection table.
                         rtf = DisplayDeviceDetailsInTextBox(rtf);
-                        alertsTextbox.Rtf = rtf;
+                        this.Invoke(new UpdatePageControlsDelegate(delegate
+                        {
+                            alertsTextbox.Rtf = rtf;
+                        }));
                     }
 
                     if (WatbusAPI.isDebugging) {
@@ -2936,7 +2946,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     }
 
                     //----- Set Wizard to Next only after reading file and updating device details in textbox -----//
-                    Wizard.SetWizardButtons(WizardButton.Back | WizardButton.Next | WizardButton.Finish);
+                    this.Invoke(new UpdatePageControlsDelegate(delegate
+                    {
+                        Wizard.SetWizardButtons(WizardButton.Back | WizardButton.Next | WizardButton.Finish);
+                    }));
                 }
                 else
                 {
@@ -2954,14 +2967,20 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         satus = "{\\par This file is corrupt and cannot be used. Choose or create another file.";
                     }
                     string rtf = DisplayDeviceDetailsInTextBox(satus + "{\\par}{\\par}");
-                    alertsTextbox.Rtf = rtf;
-                    Wizard.SetWizardButtons(WizardButton.Back);
+                    this.Invoke(new UpdatePageControlsDelegate(delegate
+                    {
+                        alertsTextbox.Rtf = rtf;
+                        Wizard.SetWizardButtons(WizardButton.Back);
+                    }));
                 }
 
                 // Print and save are enabled however the thread ends normally, so any result can
                 // be kept.
-                printAlertsButton.Enabled = true;
-                saveAlertsButton.Enabled = true;
+                this.Invoke(new UpdatePageControlsDelegate(delegate
+                {
+                    printAlertsButton.Enabled = true;
+                    saveAlertsButton.Enabled = true;
+                }));
             }
             catch (Exception ex)
             {
@@ -2990,6 +3009,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         /// far.
         /// </summary>
         private delegate void PopulateAlertsTextboxDelegate(string addLine);
+
+        /// <summary>
+        /// Runs UpdateUI's end-of-load changes to the page's controls on the page's thread.
+        /// </summary>
+        private delegate void UpdatePageControlsDelegate();
 
         /// <summary>
         /// Populating the alerts text box with the parameters that were rejected during download.

@@ -47,13 +47,23 @@ namespace App.Tests
             ((RadioButton)w.Controls.Find("loadFileRadioButton", true)[0]).Checked = true;
             w.nextButton.PerformClick();
             w.nextButton.PerformClick();
+            return Pick(file);
+        }
+
+        /// <summary>
+        /// From FoundDevices: picks the controller at 18 and the file; returns the alerts.
+        /// </summary>
+        static string Pick(string file)
+        {
+            StartUpWindow w = Program.Wizard;
             Assert.True(Program.Pump(() => !FoundDevices.isSniffing && FoundDevices.devicesListView.Items.Count == 2 && w.nextButton.Enabled, 60));
             FoundDevices.devicesListView.Items[1].Selected = true;
 
             Assert.Equal("", string.Join("|", Program.Answer(w.nextButton.PerformClick, file)));
             Control page = WizardForm.m_pages.Cast<Control>().First(p => p.Visible);
             Assert.Equal("LoadingFile", page.Name);
-            Assert.True(Program.Pump(() => w.nextButton.Enabled, 60));
+            // Save is the page's last control that the load enables.
+            Assert.True(Program.Pump(() => w.nextButton.Enabled && page.Controls.Find("saveAlertsButton", true)[0].Enabled, 60));
             return page.Controls.Find("alertsTextbox", true)[0].Text;
         }
 
@@ -109,6 +119,33 @@ namespace App.Tests
             Assert.Contains("(8-2-1): Heat Power Limit Values don't match (Sent: 150, Recieved: ", alerts);
             Assert.Contains("(8-9-1): Heat Power Limit Device does not have a matching parameter.", alerts);
             Assert.DoesNotContain("successfully", alerts);
+
+            // With the report scrolled down, FinishDownload's "Load another file" loads the next
+            // file, whose report and buttons the page sets on its own thread.
+            RichTextBox box = (RichTextBox)WizardForm.m_pages.Cast<Control>().First(p => p.Name == "LoadingFile").Controls.Find("alertsTextbox", true)[0];
+            box.SelectionStart = box.TextLength;
+            box.ScrollToCaret();
+            Program.Pump(() => false, 1);   // the box is drawn scrolled
+            StartUpWindow w = Program.Wizard;
+            Button finish = (Button)w.Controls.Find("finishButton", true)[0];
+            w.nextButton.PerformClick();
+            ((RadioButton)w.Controls.Find("loadAnotherFileRadioButton", true)[0]).Checked = true;
+            finish.PerformClick();
+            bool offThread = false;
+            EventHandler check = (c, e) => offThread |= ((Control)c).InvokeRequired;
+            box.TextChanged += check;
+            finish.EnabledChanged += check;
+            try
+            {
+                Assert.Contains("All parameters were successfully downloaded.", Pick(Example("load.wcf", t => t)));
+            }
+            finally
+            {
+                box.TextChanged -= check;
+                finish.EnabledChanged -= check;
+            }
+            Assert.True(finish.Enabled);
+            Assert.False(offThread);
         }
     }
 }
