@@ -66,6 +66,8 @@ namespace App.Tests
             FileAPI.pathOfParentDirOfExeDir = parent;
             FileAPI.rtfHelpFiles = Path.Combine(parent, "Help files");
             FileAPI.applicationHelpFile = Path.Combine(FileAPI.rtfHelpFiles, "ezc_help.chm");
+            // FileAPI makes this folder when it is first used, which may be before the home was emptied.
+            Directory.CreateDirectory(FileAPI.userSavedConfigFiles);
 
             WatbusAPI.readRequestDel = new ReadRequestDel(WatbusAPI.ReadRequest);
             WatbusAPI.gcHandleRequest = GCHandle.Alloc(WatbusAPI.readRequestDel);
