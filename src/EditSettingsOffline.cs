@@ -290,18 +290,21 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 if (this.parameterMenuTreeView.InvokeRequired)
                 {
                     // Invoke blocks until the UI thread has run the delegate, so all wizard
-                    // buttons are off before the tree is touched.
-                    DisableBackNextButtonsDelegate _disableButtons = new DisableBackNextButtonsDelegate(this.DisableBackNextButtons);
-                    this.Invoke(_disableButtons);
+                    // buttons are off and the texts cleared, on the controls' own thread, before
+                    // the tree is touched.
+                    this.Invoke(new DisableBackNextButtonsDelegate(delegate
+                    {
+                        this.DisableBackNextButtons();
 
-                    //Clear Right Side Values
-                    this.copySettingsButton.Enabled = false;
-                    this.paramtersLabel.Text = "Parameters:";
-                    this.rangeLabel.Text = "";
-                    this.parameterHelpRichTextBox.Text = "";
-                    currentParameterHelpFileName = "";
+                        //Clear Right Side Values
+                        this.copySettingsButton.Enabled = false;
+                        this.paramtersLabel.Text = "Parameters:";
+                        this.rangeLabel.Text = "";
+                        this.parameterHelpRichTextBox.Text = "";
+                        currentParameterHelpFileName = "";
 
-                    this.parameterMenuTreeView.Enabled = false;
+                        this.parameterMenuTreeView.Enabled = false;
+                    }));
                     // This placeholder text is compared literally in UpdateUI, AddPageNode and
                     // parameterMenuTreeView_AfterSelect. A change here must be made in all three
                     // places, or the root keeps the placeholder text and the device rows are never

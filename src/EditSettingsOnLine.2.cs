@@ -32,22 +32,23 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 		/// </summary>
 		private void UpdateUI()
 		{
-            // This block runs only when called off the control's thread. It disables the wizard
-            // buttons through Invoke, clears the help and range text, and adds a placeholder root
+            // This block runs only when called off the control's thread. Through Invoke, it disables
+            // the wizard buttons, clears the help and range text, and adds a placeholder root
             // node whose text AddPageNode later looks for and replaces.
             try
             {
                 if (this.InvokeRequired)
                 {
-                    DisableBackNextButtonsDelegate disableButtonsDelegate = new DisableBackNextButtonsDelegate(DisableBackNextButtons);
-                    this.Invoke(disableButtonsDelegate);
-
-                    copySettingsButton.Enabled = false;
-                    paramtersLabel.Text = "Parameters:";
-                    rangeLabel.Text = "";
-                    parameterHelpRichTextBox.Text = "";
-                    currentParameterHelpFileName = "";
-                    parameterMenuTreeView.Enabled = false;
+                    this.Invoke(new DisableBackNextButtonsDelegate(delegate
+                    {
+                        DisableBackNextButtons();
+                        copySettingsButton.Enabled = false;
+                        paramtersLabel.Text = "Parameters:";
+                        rangeLabel.Text = "";
+                        parameterHelpRichTextBox.Text = "";
+                        currentParameterHelpFileName = "";
+                        parameterMenuTreeView.Enabled = false;
+                    }));
 
                     TreeNode rootNode = new TreeNode("Discovering Parameters...");
                     AddRootNodeDelegate addRootNodeDelegate = new AddRootNodeDelegate(AddRootNode);

@@ -25,9 +25,18 @@ namespace App.Tests
         [Fact]
         public void EditPageShowsTheControllerAndWritesEditsToIt()
         {
-            EditSettingsOnLine p = EditPage();
+            // The discovery thread changes the tree and the labels on the page's thread.
+            bool offThread = false;
+            EventHandler check = (c, e) => offThread |= ((Control)c).InvokeRequired;
+            Assert.NotNull(Program.Wizard);   // the wizard makes its pages
+            TreeView tree = ((EditSettingsOnLine)WizardForm.m_pages.Cast<Control>().First(c => c.Name == "EditSettingsOnLine")).parameterMenuTreeView;
+            tree.EnabledChanged += check;
+            EditSettingsOnLine p;
+            try { p = EditPage(); }
+            finally { tree.EnabledChanged -= check; }
             try
             {
+                Assert.False(offThread);
                 TreeNode root = p.parameterMenuTreeView.Nodes[0];
                 Assert.StartsWith("Oven Zone 1", root.Text);
                 Assert.Equal(new[] { "Setup", "Operations" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
