@@ -39,9 +39,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 				// the loop, any such exception stops response processing for good.
 				while(true)
 				{
-                    // Pumps pending Windows Forms messages once per pass, since the rest of the
-                    // loop only works or sleeps.
-                    Application.DoEvents();
+                    // No message pumping here: this thread owns no window, and pumping from it
+                    // takes events that the form's thread may be waiting for.
 					responseQueueHasResponse = false;
 					responseFrame.size = 0;
 					responseFrame.sourceAddress = 0;
