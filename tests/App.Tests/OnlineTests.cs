@@ -25,7 +25,7 @@ namespace App.Tests
         [Fact]
         public void EditPageShowsTheControllerAndWritesEditsToIt()
         {
-            // The discovery thread changes the tree and the labels on the page's thread.
+            // The discovery thread enables and disables the tree on the page's thread.
             bool offThread = false;
             EventHandler check = (c, e) => offThread |= ((Control)c).InvokeRequired;
             Assert.NotNull(Program.Wizard);   // the wizard makes its pages
