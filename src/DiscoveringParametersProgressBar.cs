@@ -244,7 +244,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 					}
 					
 				}
-				this.Close();
+				this.Invoke(new MethodInvoker(this.Close));
 			}
 			catch(Exception ex)
 			{
