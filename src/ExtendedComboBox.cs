@@ -37,6 +37,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         /// </summary>
         Color tBackColor;
         Color tForeColor;
+        int tHeight;
         ContextMenu cmnuEmpty;   
 
         /// <summary>
@@ -77,6 +78,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                     if (value) 
                     {
+                        tHeight = Height;
                         // An empty menu replaces the default right-click menu, so no edit commands
                         // appear.
                         ContextMenu = cmnuEmpty;
@@ -99,6 +101,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         // Reapplies the stored style, including any change made through
                         // DropDownStyle while the control was read-only.
                         base.DropDownStyle = dropDownStyle;
+                        Height = tHeight;
                         BackColor = tBackColor;
                         ForeColor = tForeColor;
                     }
@@ -162,9 +165,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         {
             if (ReadOnly) 
             {
-                // Up and Down would change the selected item and Delete would remove text; all
-                // other keys, such as Tab, still reach the base handler.
-                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down  ||  e.KeyCode == Keys.Delete)
+                // Up, Down, Page Up and Page Down would change the selected item and Delete would
+                // remove text; all other keys, such as Tab, still reach the base handler.
+                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down  ||  e.KeyCode == Keys.Delete
+                    || e.KeyCode == Keys.PageUp || e.KeyCode == Keys.PageDown)
                 {
                     e.Handled = true;
                     return;
