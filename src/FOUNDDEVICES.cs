@@ -583,12 +583,17 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                     lock (typeof(WatbusAppLibrary.WatbusAPI))
                     {
-                        // The counter is capped at Maximum before it is assigned to Value, because
-                        // ProgressBar rejects larger values with ArgumentOutOfRangeException. For
-                        // example, 30 with Maximum 17 becomes 17, and the bar shows full.
+                        // The counter is kept between Minimum and Maximum before it is assigned to
+                        // Value, because ProgressBar rejects other values with
+                        // ArgumentOutOfRangeException. For example, 30 with Maximum 17 becomes 17,
+                        // and the bar shows full.
                         if (WatbusAppLibrary.WatbusAPI.progressCounter > scanDevicesProgressBar.Maximum)
                         {
                             WatbusAppLibrary.WatbusAPI.progressCounter = scanDevicesProgressBar.Maximum;
+                        }
+                        else if (WatbusAppLibrary.WatbusAPI.progressCounter < scanDevicesProgressBar.Minimum)
+                        {
+                            WatbusAppLibrary.WatbusAPI.progressCounter = scanDevicesProgressBar.Minimum;
                         }
 
                         scanDevicesProgressBar.Value = WatbusAppLibrary.WatbusAPI.progressCounter;
