@@ -39,7 +39,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
             {
                 OpenDebugLog();
             }
-            DebugMessages.Enqueue(sLogLine);
+            lock (DebugMessages)
+            {
+                DebugMessages.Enqueue(sLogLine);
+            }
         }
 
         /// <summary>
@@ -49,7 +52,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
         {
             close = true;
             Thread.Sleep(10);
-            if (DebugMessageWriterThread.IsAlive)
+            if (DebugMessageWriterThread != null && DebugMessageWriterThread.IsAlive)
             {
                 DebugMessageWriterThread.Abort();
             }
@@ -59,6 +62,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
         {
             lock (typeof(DebugLog))
             {
+                if (isOpen)
+                    return;
                 // The date is taken once here, so a log that stays open past midnight keeps
                 // writing to the first day's file.
                 sFileName = string.Format("{0:yyyy-MM-dd} EZC Debug Log.txt", DateTime.Now);
@@ -84,6 +89,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
             {
                 if (DebugMessages.Count > 0)
                 {
+                    message = null;
                     try
                     {
                         // The file is reopened in append mode for each batch and closed after at
@@ -91,10 +97,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                         swDebugLog = new StreamWriter(FileAPI.logFile + "\\" + sFileName, true);
                         for (int i = 0; i < 5; i++)
                         {
-                            if (DebugMessages.Count <= 0)
-                                break;
+                            lock (DebugMessages)
+                            {
+                                if (DebugMessages.Count <= 0)
+                                    break;
 
-                            message = DebugMessages.Dequeue();
+                                message = DebugMessages.Dequeue();
+                            }
                             // Each line starts with the current culture's long time pattern
                             // followed by the milliseconds, then the message.
                             swDebugLog.WriteLine(string.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, message));
@@ -104,13 +113,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                     catch (Exception)
                     {
                         // If the file is read-only, the attribute is cleared and the line held in
-                        // message is written again.
+                        // message, if one was taken in this pass, is written again.
                         if (FileAPI.FileIsReadOnly(FileAPI.logFile + "\\" + sFileName))
                         {
                             FileInfo logFileInfo = new FileInfo(FileAPI.logFile + "\\" + sFileName);
                             logFileInfo.Attributes = logFileInfo.Attributes & ~FileAttributes.ReadOnly;
                             swDebugLog = new StreamWriter(FileAPI.logFile + "\\" + sFileName, true);
-                            swDebugLog.WriteLine(string.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, message));
+                            if (message != null)
+                                swDebugLog.WriteLine(string.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, message));
                             swDebugLog.Close();
                         }
                     }
