@@ -50,7 +50,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 OpenErrorLog();
             }
 
-            ErrorMessages.Enqueue(sLogLine);
+            lock (ErrorMessages)
+            {
+                ErrorMessages.Enqueue(sLogLine);
+            }
         }
 
         /// <summary>
@@ -75,6 +78,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
         {
             lock (typeof(ErrorLog))
             {
+                if (isOpen)
+                {
+                    return;
+                }
+
                 // The date is fixed when the log opens, so all lines from one open log go to the
                 // same file even after midnight.
                 sFileName = String.Format("{0:yyyy-MM-dd} EZC Error Log.txt", DateTime.Now);
@@ -107,6 +115,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
             {
                 if (ErrorMessages.Count > 0)
                 {
+                    sout = null;
                     try
                     {
                         // Write Event To Log File.
@@ -118,7 +127,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                         {
                             if (ErrorMessages.Count > 0)
                             {
-                                sout = ErrorMessages.Dequeue();
+                                lock (ErrorMessages)
+                                {
+                                    sout = ErrorMessages.Dequeue();
+                                }
                                 // Write Event To Log File.
                                 swServerLog.WriteLine(String.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, sout));
                             }
@@ -135,15 +147,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                     catch (Exception)
                     {
                         // On a write failure, a read-only log file has that attribute cleared and
-                        // the line held in sout is appended once more. Lines not yet dequeued wait
-                        // for the next pass.
+                        // the last line dequeued in this pass, if any, is appended once more. Lines
+                        // not yet dequeued wait for the next pass.
                         if (FileAPI.FileIsReadOnly(FileAPI.logFile + "\\" + sFileName))
                         {
                             FileInfo fileInfo = new FileInfo(FileAPI.logFile + "\\" + sFileName);
                             fileInfo.Attributes &= ~FileAttributes.ReadOnly;
 
                             swServerLog = new StreamWriter(FileAPI.logFile + "\\" + sFileName, true);
-                            swServerLog.WriteLine(String.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, sout));
+                            if (sout != null)
+                            {
+                                swServerLog.WriteLine(String.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, sout));
+                            }
                             swServerLog.Close();
                         }
                     }
