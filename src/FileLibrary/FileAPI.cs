@@ -1614,7 +1614,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                         }//listofmenu completed
                     }
                 }
-                return true;                
+                return false;
             }
             catch (Exception ex)
             {
@@ -1859,6 +1859,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 {
                                                                     errLog = "Exception in PopulateDataStructures Method while reading Member Name Id of FileAPI.cs due to: " + ex.Message;
                                                                     ErrorLog.WriteLogLine(errLog);
+                                                                    flag = true;
                                                                 }
 
                                                                 try
@@ -2793,11 +2794,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
             string errLog;
             try
             {
-                // The domain name is used whenever it is not empty; only an empty domain name
-                // falls back to the account name.
-                userName = System.Environment.UserDomainName;
+                // The account name is used whenever it is not empty; only an empty account name
+                // falls back to the domain name.
+                userName = System.Environment.UserName;
                 if (userName == string.Empty)
-                    userName = System.Environment.UserName;
+                    userName = System.Environment.UserDomainName;
             }
             catch (Exception ex)
             {
