@@ -313,14 +313,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
 
                 config.description = new Description(user, device);
 
-                // The page array is sized under one lock and filled under a second. If the list
-                // count changed in between, the array length and the loop bound would differ.
+                // The page array is sized under the filling lock, so the array length always
+                // matches the loop bound.
                 lock (WatbusAPI.devicePageList.SyncRoot)
                 {
                     config.parametersettings.pagelist = new Page[WatbusAPI.devicePageList.Count];
-                }
-                lock (WatbusAPI.devicePageList.SyncRoot)
-                {
                     if (WatbusAPI.devicePageList.Count > 0)
                     {
                         for (int pageCounter = 0; pageCounter < WatbusAPI.devicePageList.Count; pageCounter++)
@@ -575,8 +572,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 // written in a single call.
                 XmlSerializer xmlSer = new XmlSerializer(typeof(Config));
                 TextWriter textWriter = new StreamWriter(filename);
-                xmlSer.Serialize(textWriter, config);
-                textWriter.Close();
+                try
+                {
+                    xmlSer.Serialize(textWriter, config);
+                }
+                finally
+                {
+                    textWriter.Close();
+                }
                 return true;
             }
             catch(Exception ex)
