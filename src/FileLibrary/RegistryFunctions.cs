@@ -44,10 +44,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 // OpenSubKey returns null rather than throwing when the key does not exist, which
                 // is what the null check relies on.
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + sKeyname, true);
+                using (key)
                 if (key == null)
                 {
-                    key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\", true);
-                    key.CreateSubKey(sKeyname);
+                    using (RegistryKey parent = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\", true))
+                    {
+                        parent.CreateSubKey(sKeyname).Close();
+                    }
                 }                 
             }
             catch (Exception ex)
@@ -79,9 +82,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 // before CreateRegistryKey has been called.
                 if (key == null)
                 {
-                    key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\", true);
-                    key = key.CreateSubKey(sKeyname);
+                    using (RegistryKey parent = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\", true))
+                    {
+                        key = parent.CreateSubKey(sKeyname);
+                    }
                 }
+                using (key)
                 if (key.GetValue(sValueName) == null)
                 {
                     // Writing the default means later GetKeyValue calls for this value succeed
@@ -290,10 +296,15 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
 				RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + sKeyname, true);				
                 if (key == null)
                 {
-                    key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\", true);
-                    key = key.CreateSubKey(sKeyname);
+                    using (RegistryKey parent = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\", true))
+                    {
+                        key = parent.CreateSubKey(sKeyname);
+                    }
                 }
-				key.SetValue(sValueName, sValue);
+				using (key)
+				{
+					key.SetValue(sValueName, sValue);
+				}
 			}
 			catch(Exception ex)
             {
@@ -315,8 +326,9 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
             // without logging.
             try
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + sKeyname, true);											
+                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + sKeyname);
                 // A null key throws NullReferenceException here, taking the catch path.
+                using (key)
                 if (key.GetValue(sValueName) == null)
                 {                    
 					return "Error";
@@ -649,7 +661,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM");
 
                 // Opened read-only, so no write access to HKEY_LOCAL_MACHINE is needed.
-                return key.GetValueNames();
+                using (key)
+                {
+                    return key.GetValueNames();
+                }
             }
             catch (Exception ex)
             {
@@ -676,7 +691,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 //Geting the key from the Registry file
                 RegistryKey key = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM");
 
-                return (string)key.GetValue(ComPortName);
+                using (key)
+                {
+                    return (string)key.GetValue(ComPortName);
+                }
             }
             catch (Exception ex)
             {
