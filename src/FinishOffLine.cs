@@ -248,8 +248,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
         /// <summary>
         /// Returns a string that names where the wizard goes next: "Quit", "Welcome", or null when
-        /// the user cancels the dialog or the file is read-only. Any exception is logged, and the
-        /// method falls through to "Quit".
+        /// the user cancels the dialog or the file is read-only. Any exception is logged and shown
+        /// to the user, and the method returns null.
         /// </summary>
         protected internal override string OnWizardFinish()
         {
@@ -282,6 +282,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             // ShowDialog blocks until the progress window closes, so the checks
                             // below see the finished or cancelled save.
                             progressBar.ShowDialog();
+                            progressBar.Dispose();
                             // The cancel flag is static on ConfigFileProgressBar. When it is set,
                             // the wizard quits and skips printing.
                             if (ConfigFileProgressBar.OfflineCancelSave == true)
@@ -327,6 +328,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             GenerateConfigurationFile.progressCounterForOffLineSaving = 0;
                             progressBar = new ConfigFileProgressBar(filePathString, configFileInfo);
                             progressBar.ShowDialog();       
+                            progressBar.Dispose();
                             if (ConfigFileProgressBar.OfflineCancelSave == true)
                             {
                                 return "Quit";
@@ -359,6 +361,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 string error = "Exception in  OnWizardFinish Method of FinishOffLine.cs due to: " + ex.Message;
                 ErrorLog.WriteLogLine(error);
+                MessageBox.Show("Error Notification: " +
+                            "\r\n\r\n" +
+                            "Error in Writing to Configuration File: " + ex.Message,
+                            "EZ-ZONE® CONFIGURATOR",
+                            MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
             }
             return "Quit";
         }
@@ -402,7 +410,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
         /// <summary>
         /// Prepares and shows the save dialog and also fills configFileInfo with file details.
-        /// Exceptions while preparing are logged, and the dialog is still shown.
+        /// Exceptions while preparing are logged and passed to the caller, and the dialog is not shown.
         /// </summary>
         private DialogResult CreateCustomSaveFileDialog()
         {
@@ -472,6 +480,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 string error = "Exception in  CreateCustomSaveFileDialog Method of FinishOffLine.cs due to: " + ex.Message;
                 ErrorLog.WriteLogLine(error);
+                throw;
             }
             ((WizardForm)this.Parent).Activate();         
             Form hostForm = Form.ActiveForm;
@@ -505,7 +514,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 String[] splitString;
                 splitString = fileName.Split('.');
-                if (splitString != null && splitString[splitString.Length - 1] != null && splitString[splitString.Length - 1] != "wcf")
+                if (splitString != null && splitString[splitString.Length - 1] != null && !String.Equals(splitString[splitString.Length - 1], "wcf", StringComparison.OrdinalIgnoreCase))
                 {
                     fileName = fileName + ".wcf";
                 }
