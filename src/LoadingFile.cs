@@ -674,6 +674,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 DebugFile = TextFile.AppendText();
                 MessageBox.Show("Log File being saved to: " + TextFile.FullName);
 
+                if (DebugFile_Send != null) {
+                    DebugFile_Send.Close();
+                }
+                if (DebugFile_Receive != null) {
+                    DebugFile_Receive.Close();
+                }
+
                 TextFile_Send = new FileInfo(FileAPI.logFile + "\\_StartDownLoadClassDebugging.send.txt");
                 DebugFile_Send = TextFile_Send.AppendText();
 
@@ -1816,7 +1823,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                     #region data is float
 
                                                     // Both values are parsed from their value strings
-                                                    // and compared by magnitude, so the sign is ignored.
+                                                    // and compared by magnitude; the sign is checked separately.
                                                     double sentPercent = Math.Abs(Double.Parse(value));
                                                     double receivedPercent = Math.Abs(Double.Parse(rvalue));
 
@@ -1835,6 +1842,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                                                     const double twoPercent = 0.98;
                                                     if (percentDifference < twoPercent)  // check for 2 percent range
+                                                    {
+                                                        NotInPercentRange = true;
+                                                    }
+                                                    if (Math.Sign(Double.Parse(value)) != Math.Sign(Double.Parse(rvalue)))
                                                     {
                                                         NotInPercentRange = true;
                                                     }
@@ -1974,7 +1985,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
 
             #region DEBUGGING: Write diagnostic info.
-            // The debug summary reports counts and timings; only the main trace writer is closed
+            // The debug summary reports counts and timings; all three writers are closed
             // here.
             if (isDebugging) {
                 DebugFile.WriteLine((DateTime.Now.Subtract(startDownLoadTime)).TotalMilliseconds + " Milliseconds");
@@ -1989,6 +2000,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
                 DebugFile.WriteLine();
                 DebugFile.Close();
+                DebugFile_Send.Close();
+                DebugFile_Receive.Close();
             }
             #endregion
         }
@@ -2768,6 +2781,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     // Per-run results are reset, so the report reflects only this download.
                     downloadingFailed = false;
                     deviceUnitDownloadingFailed = false;
+                    deviceNameDownloadFailed = false;
                     numberOfReadOnlyMember = 0;
                     configurationFileVersion = 0;
 
@@ -3362,6 +3376,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 if (tempResult > result)
                     result = tempResult;
 
+                g.Dispose();
                 // Ten units of padding are added to the widest measurement; -1 is returned on
                 // failure.
                 return result + 10;
@@ -3569,8 +3584,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 // The footer's top edge lies at the bottom margin line.
                 yPrint = (float)((height - marginBottom));
 
-                g.DrawString("Page " + pageNumber.ToString(), printFont, new System.Drawing.SolidBrush(alertsTextbox.ForeColor), calcMidPoint, yPrint, new StringFormat());
-                g.DrawString(date, printFont, new System.Drawing.SolidBrush(alertsTextbox.ForeColor), (float)(calcMidPoint + 50), yPrint, new StringFormat());
+                System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(alertsTextbox.ForeColor);
+                g.DrawString("Page " + pageNumber.ToString(), printFont, textBrush, calcMidPoint, yPrint, new StringFormat());
+                g.DrawString(date, printFont, textBrush, (float)(calcMidPoint + 50), yPrint, new StringFormat());
+                textBrush.Dispose();
+                printFont.Dispose();
 
                 // The value returned by Print is kept as the start of the next page; more pages
                 // are requested while it is below the text length.
