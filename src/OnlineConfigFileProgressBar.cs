@@ -349,7 +349,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 // The short pause gives the monitor a chance to show 100% before the dialog
                 // closes; the monitor is then aborted if it is still alive.
                 Thread.Sleep(50);
-                this.Close();
+                this.Invoke(new MethodInvoker(this.Close));
                 if (updateSavingProgressBarThread.IsAlive)
                 {
                     updateSavingProgressBarThread.Abort();
@@ -359,6 +359,11 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 string data = "Exception in SaveConfigFile Method of ConfigFileProgressBar.cs due to: " + e.Message;
                 ErrorLog.WriteLogLine(data);
+                GenerateConfigurationFile.progressCounterForOnLineSaving = 100;
+                if (this.IsHandleCreated)
+                {
+                    this.BeginInvoke(new MethodInvoker(this.Close));
+                }
             }
 
         }
@@ -493,35 +498,40 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 // the saving worker and its monitor start here, only after discovery has finished.
                 if (OnlineCancelSave)
                 {
+                    WatbusAPI.commFailureEvent -= FoundDevices.commFailureEventHandler;
+                    WatbusAPI.responseExceptionEvent -= FoundDevices.responseExceptionEventHandler;
                     GenerateConfigurationFile.progressCounterForOnLineSaving = 100;
                     Thread.Sleep(50);
-                    this.Close();
+                    this.Invoke(new MethodInvoker(this.Close));
                 }
                 else
                 {
-                    configFileSavingThread = new Thread(new ThreadStart(SaveConfigFile));
-                    configFileSavingThread.Name = "configFileSavingThread";
-                    configFileSavingThread.Start();
-
                     // FileInfo is used only to take the file name, without its folder, for the
                     // heading.
                     FileInfo fileInfo = new FileInfo(fileName);
-                    label1.Text = "Saving configuration in " + fileInfo.Name;
+                    this.Invoke(new MethodInvoker(delegate { label1.Text = "Saving configuration in " + fileInfo.Name; }));
+                    GenerateConfigurationFile.progressCounterForOnLineSaving = 0;
                     updateSavingProgressBarThread = new Thread(new ThreadStart(CheckProgressCounterForSavingFile));
                     updateSavingProgressBarThread.Name = "UpdateSavingProgressBarThread";
                     updateSavingProgressBarThread.Start();
+
+                    configFileSavingThread = new Thread(new ThreadStart(SaveConfigFile));
+                    configFileSavingThread.Name = "configFileSavingThread";
+                    configFileSavingThread.Start();
                 }
             }
             catch (Exception e)
             {
                 string data = "Exception in DiscoveUIMenuElementListAndValue Method of ConfigFileProgressBar.cs due to: " + e.Message;
                 ErrorLog.WriteLogLine(data);
+                WatbusAPI.commFailureEvent -= FoundDevices.commFailureEventHandler;
+                WatbusAPI.responseExceptionEvent -= FoundDevices.responseExceptionEventHandler;
             }
         }
 
         /// <summary>
         /// Discovery-phase monitor: like the saving monitor it polls every 100 ms through Invoke,
-        /// but stops once the bar reaches 95, leaving the last five percent to the saving phase.
+        /// but stops once the bar reaches 95, on cancel, or once the saving phase takes over the bar.
         /// </summary>
         private void CheckProgressCounterForDiscovery()
         {
@@ -533,7 +543,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 {
                     lock (typeof(DiscoveringParametersProgressBar))
                     {
-                        if (discoveryAndFileSaveProgressBar.Value >= 95)
+                        if (discoveryAndFileSaveProgressBar.Value >= 95 || OnlineCancelSave || updateSavingProgressBarThread != null)
                         {
                             Thread.Sleep(200);
                             break;
