@@ -430,9 +430,9 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 						arrayValue[arrayIndex] = DataValue[DataValueIndex + 1 + arrayIndex];
 
 					//Form the value from the raw values
-                    Value = arrayValue[0];
-					// The first byte is boxed as a byte, and adding a string turns Value into a
-					// string. For example [3,10,20,30] gives "10, 20, 30", which is the form
+                    Value = arrayValue.Length > 0 ? arrayValue[0].ToString() : "";
+					// The first byte is turned into a string and each further byte is appended to
+					// it. For example [3,10,20,30] gives "10, 20, 30", which is the form
 					// ComposeValue splits on commas.
 					for(int arrayIndex = 1; arrayIndex < arrayValue.Length; arrayIndex ++)
                         Value += ", " + arrayValue[arrayIndex];
@@ -488,7 +488,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 							DataValue[DataValueIndex + intArrayIndex * 4 + 4];
 
 					//Form the value from the raw values
-                    Value = intArrayValue[0];
+                    Value = intArrayValue.Length > 0 ? intArrayValue[0] : "";
 					for(int intArrayIndex = 1; intArrayIndex < intArrayValue.Length; intArrayIndex ++)
                         Value += ", " + intArrayValue[intArrayIndex];
 
