@@ -261,6 +261,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 			string RowText;
 			int intPos;
 			string tempText;
+			string originalRtf = null;
 			try
 			{
 				string MultiLines = System.Convert.ToChar(13).ToString() + System.Convert.ToChar(10);
@@ -318,6 +319,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 				sSource = sSource + "\\pard" + "\\r\\n" + "\\par" +"\\r\\n";
 				// Replaces the current selection with the marker character; its escaped form in
 				// the Rtf marks where the table goes.
+				originalRtf = richTextBox1.Rtf;
 				richTextBox1.SelectedText = System.Convert.ToString(System.Convert.ToChar(128));		
 				tempText = richTextBox1.Rtf;
 
@@ -344,6 +346,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 			}
 			catch(Exception e)
 			{
+				if(originalRtf != null)
+					richTextBox1.Rtf = originalRtf;
 				string ex="Exception in InsertTable Method of ExtendedRichTextBox.cs due to: " + e.Message;						
 				//Write the error in to the log file, if Exception occurs.
 				ErrorLog.WriteLogLine(ex);
