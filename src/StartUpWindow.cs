@@ -664,7 +664,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 // the polling thread starts, so the first poll does not read a value left over
                 // from an earlier save.
                 int ratio = FileLibrary.GenerateConfigurationFile.CalculateRatioForProgressBar();
-                configFileSaveProgressBar.Maximum = ratio;
+                this.Invoke((MethodInvoker)delegate { configFileSaveProgressBar.Maximum = ratio; });
                 FileLibrary.GenerateConfigurationFile.progressCounterForOffLineSaving = 0;
                 updateProgressBarThread = new System.Threading.Thread(new System.Threading.ThreadStart(CheckProgressCounter));
                 updateProgressBarThread.Name = "updateProgressBarThread";
@@ -678,7 +678,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 System.Threading.Thread.Sleep(50);
                 // The dialog closes first. If the polling thread is still running, it is aborted,
                 // which raises ThreadAbortException in CheckProgressCounter.
-                Close();
+                this.Invoke(new MethodInvoker(Close));
                 if (updateProgressBarThread.IsAlive)
                 {
                     updateProgressBarThread.Abort();
@@ -688,6 +688,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 string message = "Exception in SaveConfigFile Method of ConfigFileProgressBar.cs due to: " + err.Message;
                 ErrorLog.WriteLogLine(message);
+                if (updateProgressBarThread != null && updateProgressBarThread.IsAlive)
+                {
+                    updateProgressBarThread.Abort();
+                }
+                try
+                {
+                    this.Invoke(new MethodInvoker(Close));
+                }
+                catch (Exception closeErr)
+                {
+                    ErrorLog.WriteLogLine("Exception closing ConfigFileProgressBar.cs due to: " + closeErr.Message);
+                }
             }
         }
 
