@@ -819,8 +819,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
         {
 
             // The argument check and all building steps run inside this try. The catch after the
-            // body is empty, so when anything throws before WriteToQueue, the method returns with
-            // no frame queued and no exception reaching the caller.
+            // body rethrows, so when anything throws before WriteToQueue, no frame is queued and
+            // the exception reaches the caller.
             try
             {
 
@@ -918,6 +918,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             }
             catch {
+                throw;
             }
 
         }
