@@ -383,6 +383,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                                         // failure" for every code except out of range and access
                                         // denied.
                                         exceptionType = GetExceptionType(functionCode, true);
+                                        if ((byte)requestType == (byte)WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle)
+                                        {
+                                            offset = 1;
+                                        }
                                     }
                                     string deviceFunctionName = GetDeviceFunctionName(functionCodeList);
                                     exceptionMessage = "Exception: " + exceptionType + ".\r\nFunction: " + deviceFunctionName + ".";
