@@ -228,14 +228,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                             // For "Standard Bus Address", the new target is built from the written
                             // bytes. BitConverter.ToString gives hex pairs joined by hyphens: a
                             // single byte 0x05 gives "05", which parses to 5, so targetAddress
-                            // becomes 20. Multi-byte values, or bytes shown with hex letters such
-                            // as "1A", make int.Parse throw, and control goes to the catch below.
+                            // becomes 20. Multi-byte values make int.Parse throw, and control
+                            // goes to the catch below.
                             if (Params[indexMatchingParam].getMemberName() == "Standard Bus Address")
                             {
                                 //reconnect appropriately
                                 lock (typeof(WatbusAPI))
                                 {
-                                    int newSBA = int.Parse(BitConverter.ToString(writeSingleRequestFrame.memberValue, 0));
+                                    int newSBA = int.Parse(BitConverter.ToString(writeSingleRequestFrame.memberValue, 0), System.Globalization.NumberStyles.HexNumber);
                                     // Stored under the type lock because other code reads
                                     // targetAddress. The restore message further down subtracts
                                     // the same 15 to show the bus address again.
