@@ -152,7 +152,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
                 try
                 {
-                    // Reused for every recorded pair; GetInstanceElements replaces it with the
+                    // Reset for every recorded pair; GetInstanceElements replaces it with the
                     // stored element list of the matching menu instance.
                     ArrayList instanceElementList = new ArrayList();
                     int classID = 0;
@@ -172,6 +172,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                         // A pair's elements are read only when GetInstanceElements returns true;
                         // otherwise that menu instance is skipped and the loop moves to the next
                         // pair.
+                        instanceElementList = new ArrayList();
                         menuFoundInMenuList = GetInstanceElements(searchMenuID, searchInstanceID, ref instanceElementList);
                         if (menuFoundInMenuList)
                         {
