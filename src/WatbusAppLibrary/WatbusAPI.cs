@@ -332,7 +332,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 pagePosition = SearchPageID(pageID);
                 if (pagePosition != -1)
                 {
-                    lock (deviceClassList.SyncRoot)
+                    lock (devicePageList.SyncRoot)
                     {
                         // The bytes are written into the array that CreateListOfPages allocated,
                         // so the list entry itself is never replaced.
