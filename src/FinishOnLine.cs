@@ -88,7 +88,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         /// <summary>
         /// Returns the next page name. Null keeps the wizard on this page (save dialog cancelled or
         /// target read-only). "Welcome" restarts the wizard after save and start over. "Quit" ends
-        /// it. An exception is logged and also ends in "Quit".
+        /// it. An exception is logged and shown, and also keeps the wizard on this page.
         /// </summary>
         protected internal override string OnWizardFinish()
         {
@@ -125,6 +125,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                 // opened. ShowDialog blocks until it closes.
                                 progressBar = new OnlineConfigFileProgressBar(fileName, configFileInfo);
                                 progressBar.ShowDialog();
+                                progressBar.Dispose();
                                 // A cancelled save still ends the wizard, and printing is skipped.
                                 if (OnlineConfigFileProgressBar.OnlineCancelSave == true)
                                 {
@@ -167,6 +168,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             {
                                 progressBar = new OnlineConfigFileProgressBar(fileName, configFileInfo);
                                 progressBar.ShowDialog();
+                                progressBar.Dispose();
                                 if (OnlineConfigFileProgressBar.OnlineCancelSave == true)
                                 {
                                     return "Quit";
@@ -203,10 +205,12 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
             {
                 string errorMessage = ("Exception in  OnWizardFinish Method of FinishOnLine.cs due to: " + ex.Message);
                 ErrorLog.WriteLogLine(errorMessage);
+                MessageBox.Show("Error Notification: \r\n\r\nError in Writing to Configuration File: " + ex.Message, "EZ-ZONE® CONFIGURATOR",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
             }
 
-            // Reached after a logged exception, or when save and start over is skipped because
-            // isExit is set.
+            // Reached when save and start over is skipped because isExit is set.
             return "Quit";
         }
        
@@ -271,9 +275,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
             catch (Exception ex)
             {
-                // The error is logged and execution continues to show the dialog.
+                // The error is logged and passed to the caller, and the dialog is not shown.
                 string errorMessage = ("Exception in CreateCustomSaveFileDialog Method of FinishOnLine.cs due to: " + ex.Message);
                 ErrorLog.WriteLogLine(errorMessage);
+                throw;
             }
 
             StartUpWindow.DetectIfAppIsRunning();
@@ -342,16 +347,16 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
         /// <summary>
         /// Splits on every dot and tests only the last piece. "plant.v2" becomes "plant.v2.wcf",
-        /// "plant.wcf" is unchanged, and "plant.WCF" becomes "plant.WCF.wcf" because the test is
-        /// case-sensitive. Split always returns at least one element, so the index is in range. An
-        /// error is logged and leaves the name unchanged.
+        /// and "plant.wcf" and "plant.WCF" are unchanged because the test ignores case. Split always
+        /// returns at least one element, so the index is in range. An error is logged and leaves
+        /// the name unchanged.
         /// </summary>
         private void ValidateExtension(ref string fileName)
         {
             try
             {
                 string[] splitFileName = fileName.Split(new char[] { '.' });
-                if((splitFileName != null) && (splitFileName[splitFileName.Length - 1] != null) && (splitFileName[splitFileName.Length - 1] != "wcf"))
+                if((splitFileName != null) && (splitFileName[splitFileName.Length - 1] != null) && !String.Equals(splitFileName[splitFileName.Length - 1], "wcf", StringComparison.OrdinalIgnoreCase))
                 {
                     fileName = fileName + ".wcf";
                 }
