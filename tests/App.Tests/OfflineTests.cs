@@ -180,7 +180,8 @@ namespace App.Tests
             Find<RadioButton>("FinishOffLine", "saveStartRadioButton").Checked = true;
             Find<CheckBox>("FinishOffLine", "OfflinePrintConfigBox").Checked = false;
 
-            string readOnly = Path.Combine(Folder, "read only.wcf");
+            // An upper-case extension is kept, so the read-only file itself is refused.
+            string readOnly = Path.Combine(Folder, "read only.WCF");
             File.WriteAllText(readOnly, "");
             File.SetAttributes(readOnly, FileAttributes.ReadOnly);
             Assert.Equal(new[] { "Error Notification: \r\n\r\nError in Writing to Configuration File, Access Denied" }, Program.Answer(finish.PerformClick, readOnly));
