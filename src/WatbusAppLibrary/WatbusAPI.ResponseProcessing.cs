@@ -843,21 +843,21 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 		{
 			try
 			{
-				// The payload starts at byte 3 as menu ID, page ID and instance count, followed by
-				// one byte per instance ID. For example, a count of 3 puts the IDs at bytes 6, 7
-				// and 8.
+				// The payload starts at byte 3 as interface set, menu ID and instance count,
+				// followed by one byte per instance ID. For example, a count of 3 puts the IDs at
+				// bytes 6, 7 and 8.
 				int menuInstanceStartPos = 3;
-				int menuId = getResponseAdu.aduFrame[menuInstanceStartPos + 0];
-				int pageId = getResponseAdu.aduFrame[menuInstanceStartPos + 1];
+				int interfaceSet = getResponseAdu.aduFrame[menuInstanceStartPos + 0];
+				int menuId = getResponseAdu.aduFrame[menuInstanceStartPos + 1];
 				int instanceCount = getResponseAdu.aduFrame[menuInstanceStartPos + 2];
 				int firstInstancePos = menuInstanceStartPos + 3;
                 FrameStructures.SearchPageIdForMenuId searchResult;
                 searchResult.menuPosition = -1;
                 searchResult.pagePosition = -1;
-                // The search is given the page ID from the reply, and on success fills in the page
+                // The search is given the menu ID from the reply, and on success fills in the page
                 // and menu positions used to index devicePageList and that page's menuList. On
                 // failure the reply is dropped without logging.
-                bool validSearch = SearchPageIDForMenuID(pageId, ref searchResult);
+                bool validSearch = SearchPageIDForMenuID(menuId, ref searchResult);
                 if (validSearch)
                 {
                     for (int i = 0; i < instanceCount; i++)
@@ -890,9 +890,9 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
 		/// <summary>
 		/// Fills one menu instance's element list from a reply whose payload starts at byte 3 as
-		/// menu ID, page ID, instance ID and entry count. The page and menu are found the same way
-		/// as in AddMenuInstance, and the instance is then found by its ID; if either lookup fails,
-		/// nothing changes.
+		/// interface set, menu ID, instance ID and entry count. The page and menu are found the same
+		/// way as in AddMenuInstance, and the instance is then found by its ID; if either lookup
+		/// fails, nothing changes.
 		/// </summary>
 		private static void AddMenuElement(FrameStructures.ResponseAduFrame GetResponseAdu)
 		{
@@ -900,8 +900,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             {
                 int i = -1;
                 int menuInstanceStartPos = 3;
-                int menuId = GetResponseAdu.aduFrame[menuInstanceStartPos + 0];
-                int pageId = GetResponseAdu.aduFrame[menuInstanceStartPos + 1];
+                int interfaceSet = GetResponseAdu.aduFrame[menuInstanceStartPos + 0];
+                int menuId = GetResponseAdu.aduFrame[menuInstanceStartPos + 1];
                 int instanceId = GetResponseAdu.aduFrame[menuInstanceStartPos + 2];
                 int instanceCount = GetResponseAdu.aduFrame[menuInstanceStartPos + 3];
                 // Entries begin at byte 7, just after the count byte.
@@ -909,7 +909,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 FrameStructures.SearchPageIdForMenuId searchResult;
                 searchResult.menuPosition = -1;
                 searchResult.pagePosition = -1;
-                bool validSearch = SearchPageIDForMenuID(pageId, ref searchResult);
+                bool validSearch = SearchPageIDForMenuID(menuId, ref searchResult);
                 if (validSearch)
                 {
                     i = SearchMenuInstanceID(((FrameStructures.DeviceMenu)((FrameStructures.DevicePage)devicePageList[searchResult.pagePosition]).menuList[searchResult.menuPosition]).menuInstanceList, instanceId);
