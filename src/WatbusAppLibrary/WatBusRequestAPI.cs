@@ -46,21 +46,21 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             // This size sets the array length and also travels with rf, so it must equal the
             // number of bytes filled in below.
             rf.aduFrameSize = (ushort)3;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
             // Convert.ToByte on an enum value converts the enum's underlying number and would
             // throw OverflowException if that number were above 255.
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionVersion);
-            test111[2] = 0x11;
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionVersion);
+            frameBytes[2] = 0x11;
 
             IntPtr queueItemPTR = (IntPtr)0;
 		    // The block is exactly as long as the frame. Unmanaged memory is not moved by the
 		    // garbage collector, so the pointer stored in rf stays valid after this method
 		    // returns.
-		    queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+		    queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
 		    int i = 0;
-		    foreach (byte value in test111)
+		    foreach (byte value in frameBytes)
 		    {
     			// The offset i runs from 0 to Length minus 1, so every byte of the block is
     			// written and nothing beyond it.
@@ -101,18 +101,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)3;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
             // Byte 2 selects which discovery list is asked for. The other discovery builders
             // differ from this one only in the subcode and in any ID bytes that follow it.
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeFunctions);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeFunctions);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -140,18 +140,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)3;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
             // Only this subcode separates the request from function discovery; the frame length
             // stays at three.
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClasses);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClasses);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -179,19 +179,19 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeInstances);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeInstances);
             // A classID outside 0 to 255 throws OverflowException here, before any memory is
             // allocated or anything is queued.
-            test111[3] = Convert.ToByte(classID);
+            frameBytes[3] = Convert.ToByte(classID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -219,19 +219,19 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
             // The class-name subcode is the only byte that differs from the instance discovery
             // request for the same class.
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClassName);
-            test111[3] = Convert.ToByte(classID);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeClassName);
+            frameBytes[3] = Convert.ToByte(classID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -259,17 +259,17 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeMembers);
-            test111[3] = Convert.ToByte(classID);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeMembers);
+            frameBytes[3] = Convert.ToByte(classID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -298,21 +298,21 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)6;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeAttribute);
-            test111[3] = Convert.ToByte(attributeID);
-            test111[4] = Convert.ToByte(classID);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionDiscovery);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusDiscoverySubcode.DiscoverySubcodeAttribute);
+            frameBytes[3] = Convert.ToByte(attributeID);
+            frameBytes[4] = Convert.ToByte(classID);
             // memberID closes the frame; all three IDs must fit in a byte or Convert.ToByte
             // throws.
-            test111[5] = Convert.ToByte(memberID);
+            frameBytes[5] = Convert.ToByte(memberID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -348,30 +348,30 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)6;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
             // The Celsius flag adds no byte; it only swaps the function code, so both variants
             // share the same six-byte layout.
             if (ReadAsCelsius)
             {
-                test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingleC);
+                frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingleC);
             }
             else
             {
-                test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle);
+                frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadSingle);
             }
             // readType sits in byte 2, ahead of the IDs. It is taken as an int, but only values
             // from 0 to 255 pass Convert.ToByte.
-            test111[2] = Convert.ToByte(readType);
-            test111[3] = Convert.ToByte(classID);
-            test111[4] = Convert.ToByte(memberID);
-            test111[5] = Convert.ToByte(instanceID);
+            frameBytes[2] = Convert.ToByte(readType);
+            frameBytes[3] = Convert.ToByte(classID);
+            frameBytes[4] = Convert.ToByte(memberID);
+            frameBytes[5] = Convert.ToByte(instanceID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -401,28 +401,28 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
             // As with the single read, the flag only chooses between the two function codes and
             // leaves the frame length unchanged.
             if (ReadAsCelsius)
             {
-                test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadClassC);
+                frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadClassC);
             }
             else
             {
-                test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadClass);
+                frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionReadClass);
             }
-            test111[2] = Convert.ToByte(classID);
+            frameBytes[2] = Convert.ToByte(classID);
             // The instance ID is the last byte; the frame is complete at four bytes.
-            test111[3] = Convert.ToByte(instanceID);
+            frameBytes[3] = Convert.ToByte(instanceID);
 
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -456,39 +456,39 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
             // NullReferenceException here, before anything is built. An empty array gives a
             // six-byte frame with no value bytes.
             rf.aduFrameSize = (ushort)(6 + memberValue.Length);
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
             // SendAsCelsius only picks the function code in byte 1; the value bytes are copied
             // unchanged either way.
             if (SendAsCelsius)
             {
-                test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingleC);
+                frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingleC);
             }
             else
             {
-                test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingle);
+                frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteSingle);
             }
-            test111[2] = Convert.ToByte(classID);
-            test111[3] = Convert.ToByte(memberID);
-            test111[4] = Convert.ToByte(instanceID);
+            frameBytes[2] = Convert.ToByte(classID);
+            frameBytes[3] = Convert.ToByte(memberID);
+            frameBytes[4] = Convert.ToByte(instanceID);
             // The representation byte comes right before the value bytes. The value is copied
             // exactly as given, with no byte-order change in this method.
-            test111[5] = Convert.ToByte(memberRepresentation);
+            frameBytes[5] = Convert.ToByte(memberRepresentation);
             // Copying starts at offset 6, the first byte after the header. It ends at 6 plus
             // memberValue.Length, which equals the array length, so the array is filled exactly.
             int i = 6;
             foreach(byte b in memberValue)
             {
-                test111[i] = b;
+                frameBytes[i] = b;
                 i++;
             }
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             // The same counter is reset to 0 because it now indexes the unmanaged block instead of
             // the array.
             i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -516,19 +516,19 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
             // The function code stays the same across all the UI builders below; only the subcode
             // and the trailing IDs change.
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeSetupPageOrder);
-            test111[3] = Convert.ToByte(interfaceSet);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeSetupPageOrder);
+            frameBytes[3] = Convert.ToByte(interfaceSet);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -560,17 +560,17 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodePageList);
-            test111[3] = Convert.ToByte(interfaceSet);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodePageList);
+            frameBytes[3] = Convert.ToByte(interfaceSet);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -601,18 +601,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodePageName);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodePageName);
             // pageID uses the same byte slot that interfaceSet uses in the list requests.
-            test111[3] = Convert.ToByte(pageID);
+            frameBytes[3] = Convert.ToByte(pageID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -642,18 +642,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)5;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeMenuList);
-            test111[3] = Convert.ToByte(interfaceSet);
-            test111[4] = Convert.ToByte(pageID);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeMenuList);
+            frameBytes[3] = Convert.ToByte(interfaceSet);
+            frameBytes[4] = Convert.ToByte(pageID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -685,17 +685,17 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)4;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeMenuName);
-            test111[3] = Convert.ToByte(menuID);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeMenuName);
+            frameBytes[3] = Convert.ToByte(menuID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -724,18 +724,18 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)5;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeMenuInstances);
-            test111[3] = Convert.ToByte(interfaceSet);
-            test111[4] = Convert.ToByte(menuID);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeMenuInstances);
+            frameBytes[3] = Convert.ToByte(interfaceSet);
+            frameBytes[4] = Convert.ToByte(menuID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -764,21 +764,21 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
             WatbusAppLibrary.FrameStructures.ReqAduFrame rf = new WatbusAppLibrary.FrameStructures.ReqAduFrame();
             rf.aduFrameSize = (ushort)6;
-            byte[] test111 = new byte[rf.aduFrameSize];
+            byte[] frameBytes = new byte[rf.aduFrameSize];
 
-            test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
-            test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
-            test111[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeElementsList);
-            test111[3] = Convert.ToByte(interfaceSet);
-            test111[4] = Convert.ToByte(menuID);
+            frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+            frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionUIStructure);
+            frameBytes[2] = Convert.ToByte(WatbusEnumerations.WatBusUISubCode.UISubcodeElementsList);
+            frameBytes[3] = Convert.ToByte(interfaceSet);
+            frameBytes[4] = Convert.ToByte(menuID);
             // All three IDs must fit in a byte; any value outside 0 to 255 throws
             // OverflowException and nothing is queued.
-            test111[5] = Convert.ToByte(menuInstanceID);
+            frameBytes[5] = Convert.ToByte(menuInstanceID);
 
             IntPtr queueItemPTR = (IntPtr)0;
-            queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+            queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
             int i = 0;
-            foreach (byte value in test111)
+            foreach (byte value in frameBytes)
             {
                 Marshal.WriteByte(queueItemPTR, i, value);
                 i++;
@@ -849,22 +849,22 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 rf.aduFrameSize = (ushort)pduLength;
 
 
-                byte[] test111 = new byte[rf.aduFrameSize];
+                byte[] frameBytes = new byte[rf.aduFrameSize];
 
-                test111[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
+                frameBytes[0] = Convert.ToByte(WatbusEnumerations.AduFrameType.UnicastRequest);
                 if (SendAsCelsius)
                 {
-                    test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteClassC);
+                    frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteClassC);
                 }
                 else
                 {
-                    test111[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteClass);
+                    frameBytes[1] = Convert.ToByte(WatbusEnumerations.WatbusFunction.WatbusFunctionWriteClass);
                 }
-                test111[2] = Convert.ToByte(classID);
-                test111[3] = Convert.ToByte(instanceID);
+                frameBytes[2] = Convert.ToByte(classID);
+                frameBytes[3] = Convert.ToByte(instanceID);
                 // The member count goes out as a single byte, so more than 255 members throws
                 // OverflowException here.
-                test111[4] = Convert.ToByte(numberOfMembers);
+                frameBytes[4] = Convert.ToByte(numberOfMembers);
                 // j is the running write offset and starts just past the header. With the 15-byte
                 // example, member 0 gets its ID at 5, its representation at 6 and its value at 7
                 // to 8; member 1 gets 9, 10 and 11 to 14; j finishes at 15, equal to the array
@@ -872,16 +872,16 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 int j = 5;
                 for (int k = 0; k < numberOfMembers; k++)
                 {
-                    test111[j] = Convert.ToByte(memberID[k]);
+                    frameBytes[j] = Convert.ToByte(memberID[k]);
                     j++;
-                    test111[j] = Convert.ToByte(memberRepresentation[k]);
+                    frameBytes[j] = Convert.ToByte(memberRepresentation[k]);
                     j++;
 
                     // The value bytes are copied as given and directly follow that member's
                     // representation byte, with no length byte of their own.
                     foreach (byte b in memberValue[k])
                     {
-                        test111[j] = b;
+                        frameBytes[j] = b;
                         j++;
                     }
                 }
@@ -890,13 +890,13 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
 
                 // The parameters are parsed from the finished frame bytes before the copy, so they
                 // describe exactly the bytes that are queued.
-                Parameter[] parameters = Parameter.ParseFrameOfBytes(test111);
+                Parameter[] parameters = Parameter.ParseFrameOfBytes(frameBytes);
 
                 IntPtr queueItemPTR = (IntPtr)0;
-                queueItemPTR = Marshal.AllocHGlobal(test111.Length);
+                queueItemPTR = Marshal.AllocHGlobal(frameBytes.Length);
                 // j is reused and reset to 0 so it indexes the unmanaged block from its start.
                 j = 0;
-                foreach (byte value in test111)
+                foreach (byte value in frameBytes)
                 {
                     Marshal.WriteByte(queueItemPTR, j, value);
                     j++;
