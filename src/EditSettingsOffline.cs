@@ -2379,8 +2379,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     return value;
                 }
 
-                byte[] arr = new byte[valueList.Count]; ;
-                byte[] arrLEndian = new byte[valueList.Count];;
+                byte[] arr = new byte[valueList.Count];
+                byte[] arrLEndian = new byte[valueList.Count];
                 int count = 0;
                 
                 foreach (byte val in valueList)
@@ -2643,7 +2643,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         {
             try
             {
-                string[] tagArr = null; ;
+                string[] tagArr = null;
                 // A control without a Tag falls through to the message about a help file that
                 // could not be loaded.
                 if (tag != null)
@@ -3049,7 +3049,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 if (((TextBox)sender).Name != "deviceName" + '#' + "Txt" + '|' + "1")
                 {
                     string[] tag = (string[])((TextBox)sender).Tag;
-                    string memberValue = ((TextBox)sender).Text;;
+                    string memberValue = ((TextBox)sender).Text;
                     
                     if (readWrite == "RW")
                     {
@@ -3216,8 +3216,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         tmpWSReqResFrame.memberValue = new byte[3];
                         ushort value10 = Convert.ToUInt16(memberValue);
                         tmpWSReqResFrame.memberValue[0] = 2;
-                        byte[] arr = new byte[2];
-                        arr = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value10));
+                        byte[] arr = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value10));
                         tmpWSReqResFrame.memberValue[1] = arr[0];
                         tmpWSReqResFrame.memberValue[2] = arr[1];
                         break;
@@ -3225,8 +3224,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         tmpWSReqResFrame.memberValue = new byte[3];
                         ushort value15 = Convert.ToUInt16(memberValue);
                         tmpWSReqResFrame.memberValue[0] = 2;
-                        byte[] arr1 = new byte[2];
-                        arr1 = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value15));
+                        byte[] arr1 = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value15));
                         tmpWSReqResFrame.memberValue[1] = arr1[0];
                         tmpWSReqResFrame.memberValue[2] = arr1[1];
                         break;
@@ -3741,8 +3739,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                     tmpWSReqResFrame.memberValue = new byte[3];
                                                     ushort value10 = (ushort)((byte)sourceInstanceMemberValue.memberValue[0] * 256 + (byte)sourceInstanceMemberValue.memberValue[1]);
                                                     tmpWSReqResFrame.memberValue[0] = 2;
-                                                    byte[] arr = new byte[2];
-                                                    arr = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value10));
+                                                    byte[] arr = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(value10));
                                                     tmpWSReqResFrame.memberValue[1] = arr[0];
                                                     tmpWSReqResFrame.memberValue[2] = arr[1];
                                                     break;

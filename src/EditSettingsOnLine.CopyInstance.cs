@@ -375,8 +375,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                 writeSingleRequestFrame.memberValue[0] = (byte)2;
 
 
-                                                byte[] ieeeFloatArray = new byte[2];
-                                                ieeeFloatArray = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(val));
+                                                byte[] ieeeFloatArray = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(val));
                                                 writeSingleRequestFrame.memberValue[1] = ieeeFloatArray[0];
                                                 writeSingleRequestFrame.memberValue[2] = ieeeFloatArray[1];
 

@@ -373,7 +373,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                         // the middle of an edit.
                                         if (control.Name != strActiveControlName)
                                         {
-                                            String[] Tag = (String[])control.Tag; ;
+                                            String[] Tag = (String[])control.Tag;
 
                                             if (Tag != null)
                                             {
@@ -705,8 +705,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                         UInt16 memberValueValueWord = Convert.ToUInt16(memberValue);
                         writeSingleRequestFrame.memberValue[0] = 2;
 
-                        byte[] memberValueValueByte = new byte[2];
-                        memberValueValueByte = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(memberValueValueWord));
+                        byte[] memberValueValueByte = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(memberValueValueWord));
 
                         writeSingleRequestFrame.memberValue[1] = memberValueValueByte[0];
                         writeSingleRequestFrame.memberValue[2] = memberValueValueByte[1];
@@ -717,8 +716,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                     case DataRepresentation.RepresentationWideEnum:
                         writeSingleRequestFrame.memberValue = new Byte[3];
                         writeSingleRequestFrame.memberValue[0] = 1;
-                        byte[] tempbytes = new byte[2];
-                        tempbytes = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes((UInt16)Convert.ToSingle(memberValue)));
+                        byte[] tempbytes = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes((UInt16)Convert.ToSingle(memberValue)));
                         writeSingleRequestFrame.memberValue[1] = tempbytes[0];
                         writeSingleRequestFrame.memberValue[2] = tempbytes[1];
                         break;

@@ -2655,8 +2655,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                     writeSingleRequestFrame.memberValue = new byte[3];
                                     UInt16 date = Convert.ToUInt16(deviceClassPGMMemberValAndAttribute.memberValue);
                                     writeSingleRequestFrame.memberValue[0] = 2;
-                                    byte[] p_cloudDate = new byte[2];
-                                    p_cloudDate = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(date));
+                                    byte[] p_cloudDate = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(date));
                                      
                                     writeSingleRequestFrame.memberValue[1] = p_cloudDate[0];
                                     writeSingleRequestFrame.memberValue[2] = p_cloudDate[1];

@@ -303,7 +303,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                             }
                             else
                             {
-                                UpdateConfigFileSaveProgressBar(); ;
+                                UpdateConfigFileSaveProgressBar();
                             }
                         }
                     }

@@ -1214,7 +1214,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
 				case(0x0a):	//ARRAY of SINT8
 					string ARRAYOFSINT8Value = (string)parameterValue;
-					returnString = (string)ARRAYOFSINT8Value;
+					returnString = ARRAYOFSINT8Value;
 					break;
 
 				case(0x0b):	//NONE

@@ -323,7 +323,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 				richTextBox1.SelectedText = System.Convert.ToString(System.Convert.ToChar(128));		
 				tempText = richTextBox1.Rtf;
 
-				string getRepl = "'80".ToString();
+				string getRepl = "'80";
 				
 				// IndexOf finds the first occurrence, so if the text already held this character
 				// earlier, the table would be placed there instead.

@@ -188,7 +188,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 if (FileAPI.FileIsReadOnly(FileAPI.logFile + "\\" + sFileName))
                 {
                     FileInfo fileInfo = new FileInfo(FileAPI.logFile + "\\" + sFileName);
-                    fileInfo.Attributes &= ~FileAttributes.ReadOnly; ;
+                    fileInfo.Attributes &= ~FileAttributes.ReadOnly;
 
                     swServerLog = new StreamWriter(FileAPI.logFile + "\\" + sFileName, true);
                     swServerLog.WriteLine(String.Format("[{0:T}:{1}] {2}", DateTime.Now, DateTime.Now.Millisecond, sout));

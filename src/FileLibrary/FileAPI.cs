@@ -121,7 +121,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                         {
                             // A record with Value 0 but no LongName child throws here, and the
                             // outer catch then ends the whole build with the table unbuilt.
-                            unknownText = childNode["LongName"].InnerText.ToString();
+                            unknownText = childNode["LongName"].InnerText;
                             break;
                         }
                     }
@@ -1361,7 +1361,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                     // only when true is returned.
                     if (mapChildNode["device-type"] != null)
                     {
-                        deviceType = mapChildNode["device-type"].InnerText.ToString();
+                        deviceType = mapChildNode["device-type"].InnerText;
                         return true;
                     }
                 }
@@ -1603,7 +1603,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                         Convert.ToInt32(childNode4["class-id"].InnerText) == classID && Convert.ToInt32(childNode4["member-id"].InnerText) == memberID &&
                                         Convert.ToInt32(childNode4["instance-id"].InnerText) == instanceID)
                                     {
-                                        memberValue = childNode4["current-value"].InnerText.ToString();
+                                        memberValue = childNode4["current-value"].InnerText;
                                         memberRepresentation = Convert.ToInt32(childNode4["member-representation"].InnerText);
                                         presentation = Convert.ToInt32(childNode4["presentation"].InnerText);
                                         return true;
@@ -1685,7 +1685,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                 try
                                 {
                                     if (curNode["page-id"] != null)
-                                        curDevicePage.pageID = Convert.ToInt32(curNode["page-id"].InnerText.ToString());
+                                        curDevicePage.pageID = Convert.ToInt32(curNode["page-id"].InnerText);
                                     if (curNode["page-text-id"] != null)
                                     {
                                         // A text id is stored as two bytes: BitConverter gives
@@ -1693,9 +1693,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                         // Utilities.ConvertBEndianToLEndian is kept. Text outside
                                         // 0 to 65535 throws, is logged, and the page keeps its
                                         // zeroed name id.
-                                        UInt16 id = Convert.ToUInt16(curNode["page-text-id"].InnerText.ToString());
-                                        byte[] nameID = new byte[2];
-                                        nameID = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(id));
+                                        UInt16 id = Convert.ToUInt16(curNode["page-text-id"].InnerText);
+                                        byte[] nameID = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(id));
                                         curDevicePage.pageNameID = nameID;
                                     }
 
@@ -1724,7 +1723,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                         try
                                         {
                                             if (childNode2["menu-id"] != null)
-                                                curMenu.menuID = Convert.ToInt32(childNode2["menu-id"].InnerText.ToString());
+                                                curMenu.menuID = Convert.ToInt32(childNode2["menu-id"].InnerText);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1736,9 +1735,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                         {
                                             if (childNode2["menu-text-id"] != null)
                                             {
-                                                UInt16 id = Convert.ToUInt16(childNode2["menu-text-id"].InnerText.ToString());
-                                                byte[] nameID = new byte[2];
-                                                nameID = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(id));
+                                                UInt16 id = Convert.ToUInt16(childNode2["menu-text-id"].InnerText);
+                                                byte[] nameID = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(id));
                                                 curMenu.menuNameID = nameID;
                                             }
                                         }
@@ -1766,7 +1764,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                 {
                                                     if (childNode3["instance-id"] != null)
                                                         curMenuInstance.instanceID =
-                                                            Convert.ToInt32(childNode3["instance-id"].InnerText.ToString());
+                                                            Convert.ToInt32(childNode3["instance-id"].InnerText);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1802,15 +1800,15 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                             try
                                                             {                                                                
                                                                 if (childNode4["class-id"] != null)
-                                                                    cid = Convert.ToInt32(childNode4["class-id"].InnerText.ToString());
+                                                                    cid = Convert.ToInt32(childNode4["class-id"].InnerText);
                                                                 else
                                                                     flag = true;
                                                                 if (childNode4["instance-id"] != null)
-                                                                    iid = Convert.ToInt32(childNode4["instance-id"].InnerText.ToString());
+                                                                    iid = Convert.ToInt32(childNode4["instance-id"].InnerText);
                                                                 else
                                                                     flag = true;
                                                                 if (childNode4["member-id"] != null)
-                                                                    mid = Convert.ToInt32(childNode4["member-id"].InnerText.ToString());
+                                                                    mid = Convert.ToInt32(childNode4["member-id"].InnerText);
                                                                 else
                                                                     flag = true;
                                                             }
@@ -1846,10 +1844,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                         // member-name holds a text id and is converted into
                                                                         // two bytes the same way as the page and menu name
                                                                         // ids.
-                                                                        UInt16 id = Convert.ToUInt16(childNode4["member-name"].InnerText.ToString());
-                                                                        byte[] nameID = new byte[2];
-                                                                        nameID = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(id));
-                                                                        curValAndAtt.memberNameID = new byte[2];
+                                                                        UInt16 id = Convert.ToUInt16(childNode4["member-name"].InnerText);
+                                                                        byte[] nameID = Utilities.ConvertBEndianToLEndian(BitConverter.GetBytes(id));
                                                                         curValAndAtt.memberNameID = nameID;
                                                                     }
                                                                     else
@@ -1870,7 +1866,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                     // is not an integer from 0 to 255 throws, and flag
                                                                     // is set.
                                                                     if (childNode4["member-representation"] != null)
-                                                                        curValAndAtt.memberRepresentation = Convert.ToByte(childNode4["member-representation"].InnerText.ToString());
+                                                                        curValAndAtt.memberRepresentation = Convert.ToByte(childNode4["member-representation"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -1884,7 +1880,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["access"] != null)
-                                                                        curValAndAtt.access = Convert.ToByte(childNode4["access"].InnerText.ToString());
+                                                                        curValAndAtt.access = Convert.ToByte(childNode4["access"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -1898,7 +1894,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["security"] != null)
-                                                                        curValAndAtt.security = Convert.ToByte(childNode4["security"].InnerText.ToString());
+                                                                        curValAndAtt.security = Convert.ToByte(childNode4["security"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -1911,7 +1907,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["active"] != null)
-                                                                        curValAndAtt.active = Convert.ToByte(childNode4["active"].InnerText.ToString());
+                                                                        curValAndAtt.active = Convert.ToByte(childNode4["active"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -1925,7 +1921,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["presentation"] != null)
-                                                                        curValAndAtt.presentation = Convert.ToByte(childNode4["presentation"].InnerText.ToString());
+                                                                        curValAndAtt.presentation = Convert.ToByte(childNode4["presentation"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -1945,7 +1941,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["max-value-representation"] != null)
-                                                                        curValAndAtt.maxValueRepresentation = Convert.ToByte(childNode4["max-value-representation"].InnerText.ToString());
+                                                                        curValAndAtt.maxValueRepresentation = Convert.ToByte(childNode4["max-value-representation"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -1961,7 +1957,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 {
                                                                     if (childNode4["max-value"] != null)
                                                                     {
-                                                                        maxValue = childNode4["max-value"].InnerText.ToString();
+                                                                        maxValue = childNode4["max-value"].InnerText;
                                                                         ArrayList memberValueByteList1 = new ArrayList();
                                                                         // A conversion that yields no bytes leaves maxValue
                                                                         // unassigned without setting flag. Only an exception
@@ -1985,7 +1981,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["min-value-representation"] != null)
-                                                                        curValAndAtt.minValuePreresentation = Convert.ToByte(childNode4["min-value-representation"].InnerText.ToString());
+                                                                        curValAndAtt.minValuePreresentation = Convert.ToByte(childNode4["min-value-representation"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -2001,7 +1997,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 {
                                                                     if (childNode4["min-value"] != null)
                                                                     {
-                                                                        minValue = childNode4["min-value"].InnerText.ToString();
+                                                                        minValue = childNode4["min-value"].InnerText;
 
                                                                         ArrayList memberValueByteList1 = new ArrayList();
                                                                         if (GetByteFromValue(curValAndAtt.minValuePreresentation, minValue, ref memberValueByteList1))
@@ -2022,7 +2018,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 try
                                                                 {
                                                                     if (childNode4["current-value-representation"] != null)
-                                                                        curValAndAtt.valueRepresentation = Convert.ToByte(childNode4["current-value-representation"].InnerText.ToString());
+                                                                        curValAndAtt.valueRepresentation = Convert.ToByte(childNode4["current-value-representation"].InnerText);
                                                                     else
                                                                         flag = true;
                                                                 }
@@ -2037,7 +2033,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                 {
                                                                     if (childNode4["current-value"] != null)
                                                                     {
-                                                                        memberValue = childNode4["current-value"].InnerText.ToString();
+                                                                        memberValue = childNode4["current-value"].InnerText;
                                                                         ArrayList memberValueByteList = new ArrayList();
                                                                         if (GetByteFromValue(curValAndAtt.valueRepresentation, memberValue, ref memberValueByteList))
                                                                         {
@@ -2081,7 +2077,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                                     // Convert.ToByte and sets flag.
                                                                                     if (fileVersion == "3.0")
                                                                                     {
-                                                                                        string enumvalue = childNode5.InnerText.ToString();
+                                                                                        string enumvalue = childNode5.InnerText;
                                                                                         ArrayList enumlst = new ArrayList();
 
                                                                                         if (GetByteFromValue(curValAndAtt.memberRepresentation, enumvalue, ref enumlst))
@@ -2092,7 +2088,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        byte cbEnumIndex = Convert.ToByte(childNode5.InnerText.ToString());
+                                                                                        byte cbEnumIndex = Convert.ToByte(childNode5.InnerText);
                                                                                         curValAndAtt.enumList.Add(cbEnumIndex);
                                                                                     }
                                                                                 }
