@@ -154,7 +154,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WatbusAppLibrary
                 {
                     // Reset for every recorded pair; GetInstanceElements replaces it with the
                     // stored element list of the matching menu instance.
-                    ArrayList instanceElementList = new ArrayList();
+                    ArrayList instanceElementList;
                     int classID = 0;
                     int memberID = 0;
                     int instanceID = 0;
