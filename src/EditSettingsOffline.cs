@@ -1841,8 +1841,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                 AddLabel(guiMemberValue.memberName + '#' + "LblParam" + '|' + instance, guiMemberValue.memberName + " ", locXOfMemberName, locYOfMemberName, addToTree);
                                 CalculateNextControlsLoc(guiMemberValue.memberName + '#' + "LblParam" + '|' + instance);
                                 string memberValue = "";
-                                // The control type decides the row. EnumListCombo builds a combo
-                                // of enum names, IdListCombo one of values, TextBoxOnly a text box with a range, and
+                                // The control type decides the row. EnumListCombo and IdListCombo
+                                // build a combo of the enum list's names, TextBoxOnly a text box with a range, and
                                 // any other type only the name label. GetPresentationValue turns
                                 // read-only EnumListCombo members into TextBoxOnly.
                                 switch (guiMemberValue.controlType)
@@ -1930,7 +1930,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
 
 
 
-                                        AddCombobox(guiMemberValue.memberName + '#' + "Cmb" + '|' + instance, guiMemberValue.memberValue, locXOfMemberValue, locYOfMemberValue, prevEnum, guiMemberValue.access, tag, tabIndex);
+                                        AddCombobox(guiMemberValue.memberName + '#' + "Cmb" + '|' + instance, guiMemberValue.enumlist, locXOfMemberValue, locYOfMemberValue, prevEnum, guiMemberValue.access, tag, tabIndex);
                                         tabIndex++;
                                         CalculatePresentationLabelPos(guiMemberValue.memberName + '#' + "Cmb" + '|' + instance);
                                         AddLabel(guiMemberValue.presentationUnit + '#' + "LblUnit" + '|' + instance, guiMemberValue.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, addToTree);

@@ -678,10 +678,10 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                                         break;
                                                     }
                                                 }
-                                                // Unlike the enum case, this combo box is filled
-                                                // from the member's value array, not from its enum
-                                                // list.
-                                                AddCombobox(memberVal.memberName + "#Cmb|" + i, memberVal.memberValue, locXOfMemberValue, locYOfMemberValue, selectedItem, memberVal.access, controlProperties,t);
+                                                // As in the enum case, this combo box is filled
+                                                // from the member's enum list, the only list of
+                                                // enumItems that AddCombobox can show.
+                                                AddCombobox(memberVal.memberName + "#Cmb|" + i, memberVal.enumlist, locXOfMemberValue, locYOfMemberValue, selectedItem, memberVal.access, controlProperties,t);
                                                 t++;
                                                 CalculatePresentationLabelPos(memberVal.memberName + "#Cmb|" + i);
                                                 AddLabel(memberVal.presentationUnit+"#LblUnit|"+i, memberVal.presentationUnit, locXOfPresentationLabel, locYOfPresentationLabel, control);

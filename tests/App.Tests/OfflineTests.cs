@@ -117,6 +117,14 @@ namespace App.Tests
             Assert.Equal("Oven Zone 1", Row("deviceName#Txt|1").Text);
             Assert.False(Row("deviceName#Txt|1").InvokeRequired);
             Assert.Equal("Celsius", Row("temperature#Cmb|2").Text);
+
+            // A member shown as an ID list (representation 10) gets a drop-down of its enumeration.
+            string idList = Path.Combine(Folder, "id list.wcf");
+            File.WriteAllText(idList, File.ReadAllText(Example).Replace("<member-name>1101</member-name><member-representation>7<", "<member-name>1101</member-name><member-representation>10<"));
+            Tree.SelectedNode = Open(idList).Nodes[0].Nodes[1].Nodes[0];
+            ComboBox sensor = (ComboBox)Row("Sensor Type#Cmb|1");
+            Assert.Equal(3, sensor.Items.Count);
+            Assert.Equal("Thermocouple", sensor.Text);
         }
 
         [Fact]
