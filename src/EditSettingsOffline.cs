@@ -2518,7 +2518,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 rangeLabel.Text = "Not Applicable";
                 if (parametersPanel.Controls != null)
                 {
+                    // The removed rows are disposed, so their handles and fonts are released.
+                    Control[] removedControls = new Control[parametersPanel.Controls.Count];
+                    parametersPanel.Controls.CopyTo(removedControls, 0);
                     parametersPanel.Controls.Clear();
+                    foreach (Control removedControl in removedControls)
+                    {
+                        removedControl.Dispose();
+                    }
                 }
                 // Resets the static layout cursor to (5,5) for names and (0,0) for values. Without
                 // this reset, the next build would start below the last row of the previous one.

@@ -379,7 +379,14 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 rangeLabel.Text = "Not Applicable";
                 if (parametersPanel.Controls != null)
                 {
+                    // The removed rows are disposed, so their handles and fonts are released.
+                    Control[] removedControls = new Control[parametersPanel.Controls.Count];
+                    parametersPanel.Controls.CopyTo(removedControls, 0);
                     parametersPanel.Controls.Clear();
+                    foreach (Control removedControl in removedControls)
+                    {
+                        removedControl.Dispose();
+                    }
                 }
                 locXOfMemberName = 5;
                 locYOfMemberName = 5;

@@ -169,7 +169,9 @@ namespace App.Tests
             // The progress bar's thread ends with the copy.
             EditSettingsOffLine page = WizardForm.m_pages.OfType<EditSettingsOffLine>().Single();
             Assert.True(Program.Pump(() => !page.updateCopyingProgressBarThread.IsAlive, 5));
+            Control oldRow = Row("Filter Time#Txt|3");
             Tree.SelectedNode = input.Nodes[1];
+            Assert.True(oldRow.IsDisposed);
             Assert.Equal("Off", Row("Sensor Type#Cmb|1").Text);
             Assert.Equal("10", Row("Filter Time#Txt|3").Text);
         }
