@@ -827,8 +827,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                                     string text = "The value could not be updated (\"MinMaxError\")... The change was not saved, please enter a new value.";
                                     MessageBox.Show(text, "EZ-ZONE® CONFIGURATOR",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                    ((TextBox)sender).Text = tagArray[8].ToString();
-                                    this.ActiveControl = (TextBox)sender;
+                                    SelectItemByText((ComboBox)sender, tagArray[6].ToString());
+                                    this.ActiveControl = (ComboBox)sender;
                                     break;
 
                                 default:
