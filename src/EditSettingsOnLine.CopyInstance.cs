@@ -708,8 +708,8 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
         /// <summary>
         /// Maps the instance field copyProgressCounter, which is separate from the static
         /// CopyProgressCount, onto 30..100 by adding 70 / ratio per call. With ratio 18, the ninth
-        /// call gives 30 + 35 = 65. A result outside the bar's range makes ProgressBar.Value throw,
-        /// and the catch below logs it.
+        /// call gives 30 + 35 = 65. The result is capped at the bar's Maximum, also when ratio is 0,
+        /// so the bar reaches Maximum and CheckProgressCounter's loop ends.
         /// </summary>
         public void UpdateCopyProgressBar()
         {
@@ -720,7 +720,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR
                 {
                     copyProgressCounter++;
 
-                    scanDevicesProgressBar.Value = 30 + (int)((copyProgressCounter) * (70.0 / ratio));
+                    scanDevicesProgressBar.Value = (int)Math.Min(scanDevicesProgressBar.Maximum, 30 + copyProgressCounter * (70.0 / ratio));
 
                     if (WatbusAPI.isDebugging) DebugLog.WriteLogLine(" ~~~~> UpdateCopyProgressBar Method: scanDevicesProgressBar.Value = " + scanDevicesProgressBar.Value + ", progressRatioValue = " + progressRatioValue + ", copyProgressCounter = " + copyProgressCounter + "");
 
