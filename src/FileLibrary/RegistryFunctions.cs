@@ -540,10 +540,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\EditSettingsWindow", "OfflineDeviceTypeOption");
 				if (readValue != "Error")
                 {
-                    // From here on, values go to the shared Welcome.userSettings and not to the
-                    // ref parameter; both get them only when the caller passes
-                    // Welcome.userSettings itself.
-                    Welcome.userSettings.editSettingsWindowKeys.offlineDeviceTypeOption = Convert.ToBoolean(readValue);
+                    userSettings.editSettingsWindowKeys.offlineDeviceTypeOption = Convert.ToBoolean(readValue);
                 }
                 else
                 {
@@ -554,7 +551,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\FilePath", "OnlineFileSavePath");
 				if (readValue!="Error")
                 {
-                    Welcome.userSettings.filePathKeys.onlineFileSavePath = readValue;
+                    userSettings.filePathKeys.onlineFileSavePath = readValue;
                 }
                 else
                 {
@@ -564,7 +561,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\FilePath", "OfflineFileOpenPath");
 				if (readValue!="Error")
                 {
-                    Welcome.userSettings.filePathKeys.offlineFileOpenPath = readValue;
+                    userSettings.filePathKeys.offlineFileOpenPath = readValue;
                 }
                 else
                 {
@@ -574,7 +571,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\FilePath", "OfflineFileSavePath");
 				if (readValue!="Error")
                 {
-                    Welcome.userSettings.filePathKeys.offlineFileSavePath = readValue;
+                    userSettings.filePathKeys.offlineFileSavePath = readValue;
                 }
                 else
                 {
@@ -585,7 +582,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
 				if (readValue != "Error")
                 {
                     // Option indexes are taken as stored, with no range check here.
-                    Welcome.userSettings.finishWindowKeys.finishOnlineOption = Convert.ToInt32(readValue);
+                    userSettings.finishWindowKeys.finishOnlineOption = Convert.ToInt32(readValue);
                 }
                 else
                 {
@@ -595,7 +592,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\FinishWindow", "FinishOfflineOption");
 				if (readValue!="Error")
                 {
-                    Welcome.userSettings.finishWindowKeys.finishOfflineOption = Convert.ToInt32(readValue);
+                    userSettings.finishWindowKeys.finishOfflineOption = Convert.ToInt32(readValue);
                 }
                 else
                 {
@@ -605,7 +602,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\FinishWindow", "FinishDownloadOption");
 				if (readValue!="Error")
                 {
-                    Welcome.userSettings.finishWindowKeys.finishDownloadOption = Convert.ToInt32(readValue);
+                    userSettings.finishWindowKeys.finishDownloadOption = Convert.ToInt32(readValue);
                 }
                 else
                 {
@@ -615,7 +612,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\DownloadedZipTemplateInfo", "ZipTemplateFilePath");
 				if (readValue != "Error")
                 {
-                    Welcome.userSettings.downloadedZipTemplateFilePathKeys.zipTemplateFilePath = Convert.ToString(readValue);
+                    userSettings.downloadedZipTemplateFilePathKeys.zipTemplateFilePath = Convert.ToString(readValue);
                 }
                 else
                 {
@@ -625,7 +622,7 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.FileLibrary
                 readValue = GetKeyValue(@"EZ-Zone-Configurator\DownloadedZipTemplateInfo", "ZipTemplateFileModifiedDate");
 				if (readValue!="Error")
                 {
-                    Welcome.userSettings.downloadedZipTemplateFilePathKeys.zipTemplateFileModifiedDate = Convert.ToString(readValue);
+                    userSettings.downloadedZipTemplateFilePathKeys.zipTemplateFileModifiedDate = Convert.ToString(readValue);
                 }
                 else
                 {
