@@ -832,31 +832,36 @@ namespace BelmeLia.GalmeLio.EZZONECONFIGURATOR.WizardLibrary
                 //If communication is esablished do the following.
                 if (!status)
                 {
-                    // Buttons are restored only on the two pages whose states the failure handler
-                    // captured. On FinishOnLine or any other page nothing is restored here.
-                    if (currentPage.Name == "EditSettingsOnLine")
+                    // The buttons belong to the form's thread, so they are restored there through
+                    // Invoke.
+                    this.Invoke((MethodInvoker)delegate
                     {
-                        // Mirrors the capture condition in WatbusAPI_commFailureEvent: while the
-                        // scan progress bar is visible no states were saved there.
-                        if (!((EditSettingsOnLine)currentPage).scanDevicesProgressBar.Visible)
+                        // Buttons are restored only on the two pages whose states the failure handler
+                        // captured. On FinishOnLine or any other page nothing is restored here.
+                        if (currentPage.Name == "EditSettingsOnLine")
                         {
-                            //Wont allow you to disable these buttons if you are scanning, else allow you to disable them
+                            // Mirrors the capture condition in WatbusAPI_commFailureEvent: while the
+                            // scan progress bar is visible no states were saved there.
+                            if (!((EditSettingsOnLine)currentPage).scanDevicesProgressBar.Visible)
+                            {
+                                //Wont allow you to disable these buttons if you are scanning, else allow you to disable them
+                                this.backButton.Enabled = statusOfBackButton;
+                                this.nextButton.Enabled = statusOfNextButton;
+                                this.helpButton.Enabled = statusOfHelpButton;
+                                this.cancelButton.Enabled = statusOfCancelButton;
+                                this.finishButton.Enabled = statusOfFinishButton;
+                                ((EditSettingsOnLine)currentPage).ChangeStatusOfControls(true, ref statusOfCopyButton);
+                            }
+                        }
+                        else if (currentPage.Name == "FoundDevices")
+                        {
                             this.backButton.Enabled = statusOfBackButton;
                             this.nextButton.Enabled = statusOfNextButton;
                             this.helpButton.Enabled = statusOfHelpButton;
                             this.cancelButton.Enabled = statusOfCancelButton;
                             this.finishButton.Enabled = statusOfFinishButton;
-                            ((EditSettingsOnLine)currentPage).ChangeStatusOfControls(true, ref statusOfCopyButton);
                         }
-                    }
-                    else if (currentPage.Name == "FoundDevices")
-                    {
-                        this.backButton.Enabled = statusOfBackButton;
-                        this.nextButton.Enabled = statusOfNextButton;
-                        this.helpButton.Enabled = statusOfHelpButton;
-                        this.cancelButton.Enabled = statusOfCancelButton;
-                        this.finishButton.Enabled = statusOfFinishButton;
-                    }
+                    });
                     // Clearing the reference lets the next failure capture fresh button states and
                     // start a new watcher.
                     isCommunicationEstablishedThread = null;
